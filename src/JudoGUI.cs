@@ -1,0 +1,7 @@
+using UnityEngine;
+using UnityEngine.UI;
+using DG.Tweening;
+
+public class JudoGUI : MiniGameGUIControl {
+
+}
