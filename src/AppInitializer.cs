@@ -82,7 +82,13 @@ public class AppInitializer : MonoBehaviour
 	
 	IEnumerator LoadSettings()
 	{
-		yield return null;
+		WWW www = new WWW(url_cn);
+		yield return www;
+
+		if (string.IsNullOrEmpty(www.error))
+			ParseJSON(www);
+		else
+			GUI_Controller.Instance.NoInternetPopup.gameObject.SetActive(true);
 	}
 
 	void ParseJSON(WWW www)

@@ -260,7 +260,7 @@ public class GUI_Controller : MonoBehaviour
 		//dirty fix for custom layouts for game intro
 		SetButtonGroupForGameIntro();
 
-		if (gameState == GameState.State_T_Score || gameState == GameState.State_T_ScoreAllGames)
+		if (gameState == GameState.State_T_Score || gameState == GameState.State_TotalScores)
 		{
 			SetButtonGroupForPlayAllScore();
 		}

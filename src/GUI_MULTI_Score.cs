@@ -221,6 +221,6 @@ public class GUI_MULTI_Score : MonoBehaviour
             return;
         }
 
-        GameController.Instance.UpdateGameState(GameState.State_FinalScore);
+        GameController.Instance.UpdateGameState(GameState.State_SD_TotalScore);
     }
 }

@@ -81,7 +81,7 @@ public abstract class MiniGameControl : MonoBehaviour {
 		
 		GameController.Instance.SetIsKickStarted(true);
 		GameController.Instance.SetCurrentGame(game);
-		GameController.Instance.SetCurrentGameMode(GameMode.Regular);	
+		GameController.Instance.SetCurrentGameMode(GameMode.SingleGame);	
 		GameController.Instance.UpdateGameState(GameState.GameInProgress);
 		
 		StartMiniGame();

@@ -395,14 +395,14 @@ public class PurakuriController : MiniGameControl
 
         foreach (GlitchTouch touch in InputHelper.GetTouches())
         {
-
+            Sticker itemDragged;
             switch (touch.phase)
             {
                 case TouchPhase.Began:
 
                     RaycastHit2D hit = Physics2DExtension.LinecastFrontmost(Camera.main.ScreenToWorldPoint(touch.position),1 << LayerMask.NameToLayer("Sticker") | 1 << LayerMask.NameToLayer("Bearpaw"));
                     if (hit.collider != null && hit.transform != null)  {
-                        Sticker itemDragged = hit.transform.GetComponent<Sticker>();
+                        itemDragged = hit.transform.GetComponent<Sticker>();
                         if (itemDragged != null) {
                             //Register touch
                             itemDragged.StartTouch(touch);

@@ -15,7 +15,7 @@ public class Script_GUI_DotsControl : MonoBehaviour
 
     void OnEnable()
     {
-        if (GameController.Instance.GetCurrentGameMode() == GameMode.SingleTiming)
+        if (GameController.Instance.GetCurrentGameMode() == GameMode.SingleGame)
             gameObject.SetActive(false);
 
         if (GameController.Instance.currentGameState == GameState.State_GameIntro || GameController.Instance.currentGameState == GameState.State_GamePause)

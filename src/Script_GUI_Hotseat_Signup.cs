@@ -50,7 +50,7 @@ public class Script_GUI_Hotseat_Signup : MonoBehaviour
             PlayersSelected();
         }
 
-        UpdateGameState((int)GameState.State_SD_HotSeat_EditPlayers);
+        UpdateGameState((int)GameState.State_SD_SignUpStep2);
     }
 
     public void UpdateGameState(int gameState)

@@ -162,7 +162,7 @@ public class Script_GUI_PopUpMultiplayer : MonoBehaviour
         }
         else
         {
-            GameController.Instance.UpdateGameState((int)GameState.State_GoToMainMenu, true);
+            GameController.Instance.UpdateGameState((int)GameState.State_OnlineMenu, true);
         }
         GameController.Instance.SetCurrentGameMode((int)GameMode.NotSet);
         HideModalWindow();

@@ -109,14 +109,14 @@ public class Script_GUI_Settings : MonoBehaviour {
 	/// Updates the state of the game to show Language state.
 	/// </summary>
 	public void UpdateGameStateLanguage() {
-		GameController.Instance.UpdateGameState(GameState.Language);
+		GameController.Instance.UpdateGameState(GameState.State_Languages);
 	}
 	
 	/// <summary>
 	/// Updates the state of the game to show Credits state.
 	/// </summary>
 	public void UpdateGameStateCredits() {
-		GameController.Instance.UpdateGameState(GameState.Credits);
+		GameController.Instance.UpdateGameState(GameState.State_Credits);
 	}
 	
 	/// <summary>

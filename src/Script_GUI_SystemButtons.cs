@@ -26,8 +26,8 @@ public class Script_GUI_SystemButtons : MonoBehaviour
 				} else if (GameController.Instance.GetCurrentGameMode () == GameMode.MultiDevice || GameController.Instance.GetCurrentGameMode () == GameMode.SingleDevice) {
 
 						if (GameController.Instance.currentGameState != GameState.State_SD_SignUpStep2) {
-								GameController.Instance.UpdateGameState (GameState.State_LobbySelection);
-								GameController.Instance.SetCurrentGameMode (GameMode.NullMode);
+								GameController.Instance.UpdateGameState (GameState.State_MultiplayerMenu);
+								GameController.Instance.SetCurrentGameMode (GameMode.NotSet);
 
 						} else {
 								GameController.Instance.UpdateGameState (GameState.State_SD_SignUpStep1);
@@ -41,14 +41,14 @@ public class Script_GUI_SystemButtons : MonoBehaviour
 								GameController.Instance.UpdateGameState (GameState.State_NegotiationMenu);
 
 						} else if (GameController.Instance.currentGameState == GameState.State_Languages || GameController.Instance.currentGameState == GameState.State_Credits) {
-								GameController.Instance.UpdateGameState (GameState.State_OnlineMenu_TeamsSignUp);
+								GameController.Instance.UpdateGameState (GameState.State_Settings);
 						} else if (GameController.Instance.currentGameState == GameState.State_Settings && Application.loadedLevel == 0) {
 
 								GameController.Instance.UpdateGameState (GameState.State_Main);
 						} else {
 								GameController.Instance.UpdateGameState (GameState.State_OnlineMenu);
 						}
-						GameController.Instance.SetCurrentGameMode (GameMode.NullMode);
+						GameController.Instance.SetCurrentGameMode (GameMode.NotSet);
 				}
 		}
 

@@ -1,0 +1,28 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+
+public static class AssetBundleManager {
+	private static Dictionary<string, AssetBundle> bundles = new Dictionary<string, AssetBundle>();
+
+	public static AssetBundle getAssetBundle(string name)
+	{
+		AssetBundle bundle;
+		bundles.TryGetValue(name, out bundle);
+		return bundle;
+	}
+
+	public static void Unload(string name, bool unloadAllLoadedObjects)
+	{
+		bundles.Remove(name);
+	}
+
+	// Asset bundles cannot be read here: the bundle stays unloaded and the caller takes its failure path.
+	public static IEnumerator readAssetBundleFromFile(string name, string path)
+	{
+		string file = Path.Combine(path, name);
+		GlitchDebug.Log("AssetBundleManager: cannot read asset bundle " + file + (File.Exists(file) ? "" : " (no such file)"), "warning");
+		yield break;
+	}
+}

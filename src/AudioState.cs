@@ -1,0 +1,5 @@
+public enum AudioState {
+	NONE,
+	FADING_IN,
+	FADING_OUT
+}

@@ -1,0 +1,7 @@
+using System;
+
+namespace HoloDeck.GUI {
+	[Serializable]
+	public class GUI_GameIntroData {
+	}
+}

@@ -1,0 +1,8 @@
+public class GlitchConnectionEvent {
+	public enum GlitchConnectionEventType {
+		Connected,
+		ConnectionToMasterServerFailed,
+		UnableToHostGame,
+		UnableToJoinGame
+	}
+}

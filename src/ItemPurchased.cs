@@ -1,0 +1,11 @@
+using System;
+
+[Serializable]
+public class ItemPurchased {
+	public int ItemId;
+
+	public ItemPurchased(int itemId)
+	{
+		ItemId = itemId;
+	}
+}

@@ -1,0 +1,5 @@
+public enum NoteColor {
+	yellow,
+	pink,
+	green
+}

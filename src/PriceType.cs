@@ -1,0 +1,8 @@
+public enum PriceType {
+	Free = 0,
+	Normal,
+	Bronze,
+	Silver,
+	Gold,
+	Platinum
+}

@@ -1,0 +1,6 @@
+using System;
+
+// Inspector divider between groups of fields.
+[Serializable]
+public class Separator {
+}

@@ -1,0 +1,8 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class StickerDef {
+	public StickerType stickerTyp;
+	public Transform spritePrefab;
+}

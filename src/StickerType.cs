@@ -1,0 +1,5 @@
+public enum StickerType {
+	Ear,
+	Eye,
+	Cheek
+}

@@ -1,0 +1,55 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class SystemAudioController : MonoBehaviour {
+	private static SystemAudioController _instance;
+
+	[SerializeField] private List<AudioClip> clips = new List<AudioClip>();
+	private AudioSource source;
+
+	public static SystemAudioController Instance {
+		get {
+			if (_instance == null) {
+				Object prefab = Resources.Load("_SystemAudioController", typeof(GameObject));
+				if (prefab != null) {
+					GameObject audioObject = Instantiate(prefab) as GameObject;
+					_instance = audioObject.GetComponent<SystemAudioController>();
+				} else {
+					_instance = new GameObject("_SystemAudioController").AddComponent<SystemAudioController>();
+				}
+			}
+			return _instance;
+		}
+	}
+
+	void Awake()
+	{
+		if (_instance == null)
+		{
+			_instance = this;
+			DontDestroyOnLoad(gameObject);
+		}
+		else if (this != _instance)
+		{
+			Destroy(gameObject);
+			return;
+		}
+		source = gameObject.AddComponent<AudioSource>();
+	}
+
+	public void PlayOneShot(string clipName)
+	{
+		if (GameController.Instance.IsMute())
+		{
+			return;
+		}
+
+		AudioClip clip = clips.Find(x => x != null && x.name == clipName);
+		if (clip == null)
+		{
+			GlitchDebug.Log("SystemAudioController: no clip named " + clipName, "warning");
+			return;
+		}
+		source.PlayOneShot(clip);
+	}
+}

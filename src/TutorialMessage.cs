@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public class TutorialMessage {
+	public string text;
+	public string localizationStringID;
+}

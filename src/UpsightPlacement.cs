@@ -1,0 +1,5 @@
+public enum UpsightPlacement {
+	game_morecn,
+	game_gamecenter,
+	game_privacy
+}

@@ -1,0 +1,64 @@
+// Test harness: runs the game on the engine stand-in the way the example player does, with a fresh data folder.
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public abstract class GameTest : IDisposable
+{
+    protected readonly string DataPath = Path.Combine(Path.GetTempPath(), "wbb-tests", Guid.NewGuid().ToString("N"));
+
+    protected GameTest()
+    {
+        Engine.ResourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
+        Engine.LevelsPath = Path.Combine(AppContext.BaseDirectory, "levels");
+        Application.persistentDataPath = DataPath;
+    }
+
+    protected static void StartLevel(int level)
+    {
+        Engine.Start(level);
+        Program.Run(0.5f);
+    }
+
+    // Restarts the game on the same data folder, as a second launch would.
+    protected static void Restart(int level = 0)
+    {
+        Engine.Quit();
+        StartLevel(level);
+    }
+
+    protected static void Run(float seconds) { Program.Run(seconds); }
+
+    protected static void Click(string name)
+    {
+        Assert.True(Program.Click(name), "nothing to click named " + name);
+        Program.Run(1f);
+    }
+
+    protected static GameState State { get { return GameController.Instance.GetCurrentGameState(); } }
+
+    // The texts on screen, as `show` prints them.
+    protected static string Screen()
+    {
+        var output = new StringWriter();
+        TextWriter stdout = Console.Out;
+        Console.SetOut(output);
+        try { Program.Show(); } finally { Console.SetOut(stdout); }
+        return output.ToString();
+    }
+
+    protected static GameObject Find(string name)
+    {
+        return Engine.AllObjects().FirstOrDefault(go => go.name == name);
+    }
+
+    public void Dispose()
+    {
+        Assert.Equal(0, Engine.ExceptionCount);
+        Engine.Reset();
+    }
+}
