@@ -12,7 +12,7 @@ using UnityEngine.UI;
 public static class Program
 {
     const float Step = 1f / 30f;
-    const float Settle = 0.5f;
+    const float Settle = 1f;
 
     public static int Main(string[] args)
     {

@@ -29,6 +29,7 @@ public class TrackControl : MonoBehaviour {
 		nextPosition = trackParent.position;
 		nextRotation = trackParent.rotation;
 		heading = 0;
+		nextArcID = 0;
 
 		for(int i = 0; i < startTiles; i++)
 			InsertNextTile();

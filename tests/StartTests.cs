@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -36,5 +37,89 @@ public class StartTests : GameTest
         Object.FindObjectOfType<AppInitializer>().url_cn = "file://Resources/missing.json";
         Run(0.5f);
         Assert.True(Find("NoInternetPopup").activeInHierarchy);
+    }
+}
+
+public class MenuTests : GameTest
+{
+    void ToMainMenu()
+    {
+        StartLevel(0);
+        Click("Accept");
+        Click("TapToStart");
+        Click("StoryButton1");
+        Click("StoryButton2");
+        Run(2);
+    }
+
+    [Fact]
+    public void BackWalksTheHotSeatSignUpBackToTheMainMenu()
+    {
+        ToMainMenu();
+        Click("Multiplayer");
+        Assert.Equal(GameState.State_MultiplayerMenu, State);
+        Click("Play");
+        Assert.Equal(GameState.State_SD_SignUpStep1, State);
+        Click("TwoPlayers");
+        Assert.Equal(GameState.State_SD_SignUpStep2, State);
+        Assert.Contains("Player 2", Screen());
+        Click("Back");
+        Assert.Equal(GameState.State_SD_SignUpStep1, State);
+        Click("Back");
+        Assert.Equal(GameState.State_MultiplayerMenu, State);
+        Assert.Equal(GameMode.NotSet, GameController.Instance.GetCurrentGameMode());
+        Click("Back");
+        Assert.Equal(GameState.State_OnlineMenu, State);
+        Click("Settings");
+        Click("Back");
+        Assert.Equal(GameState.State_OnlineMenu, State);
+    }
+
+    [Fact]
+    public void QuitAsksFirstAndYesLeavesForTheMultiplayerMenu()
+    {
+        ToMainMenu();
+        Click("Multiplayer");
+        Click("Play");
+        Click("TwoPlayers");
+        Click("StartGame");
+        Run(2);
+        Assert.Equal(GameState.State_GameIntro, State);
+        Click("Quit");
+        Assert.True(Find("PopUpMultiplayer").activeInHierarchy);
+        Click("No");
+        Assert.Equal(GameState.State_GameIntro, State);
+        Click("Quit");
+        Click("Yes");
+        Run(2);
+        Assert.Equal(GameState.State_MultiplayerMenu, State);
+        Assert.Equal(1, Application.loadedLevel);
+    }
+
+    [Fact]
+    public void ASecondStartKeepsTheMute()
+    {
+        ToMainMenu();
+        Click("Mute");
+        Assert.True(GameController.Instance.IsMute());
+        Restart();
+        Assert.True(GameController.Instance.IsMute());
+    }
+
+    [Fact]
+    public void FestivalTentsAreSpawnedDressedAndFaded()
+    {
+        StartLevel(1);
+        GameObject[] tents = Engine.AllObjects().Where(g => g.name == "Tent(Clone)").ToArray();
+        Assert.Equal(3, tents.Length);
+        Assert.Null(Find("TentSpawner_Near"));
+        foreach (GameObject tent in tents)
+        {
+            Assert.StartsWith("Tent_", tent.GetComponent<SpriteRenderer>().sprite.name);
+            Assert.Single(tent.transform.Cast<Transform>(), flag => flag.gameObject.activeSelf);
+        }
+        Transform camera = Camera.main.transform;
+        Assert.Equal(0f, tents.Single(t => (t.transform.position - camera.position).magnitude > 40).GetComponent<SpriteRenderer>().color.a);
+        Assert.True(Vector3.Angle(camera.forward, Find("Crowd").transform.forward) < 1f);
     }
 }
