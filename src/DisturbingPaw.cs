@@ -35,7 +35,8 @@ public class DisturbingPaw : MonoBehaviour {
 		showing = true;
 		if (PurakuriController.Instance.firstTimeShowingDisturbingPaw) {
 			PurakuriController.Instance.firstTimeShowingDisturbingPaw = false;
-			GlitchDebug.Log("The paw covers the photo for the first time", "GAME");
+			if (MiniGameControl.ShowTutorial)
+				TutorialController.Instance.StartTutorial(2, 1);
 		}
 
 		HOTween.Kill(transform);

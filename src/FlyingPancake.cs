@@ -79,6 +79,11 @@ public class FlyingPancake : MonoBehaviour {
 		if (windTimeLeft <= 0 || height < gameCtrl.minHeightForWind)
 			return;
 
+		if (windSpeed != 0f && !windCtrl.didShowWindTutorial) {
+			windCtrl.didShowWindTutorial = true;
+			TutorialController.Instance.StartTutorial(4, 1);
+		}
+
 		windTimeLeft -= Time.deltaTime;
 		if (windTimeLeft <= 0) {
 			windCtrl.Disable();

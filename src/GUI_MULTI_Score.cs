@@ -61,7 +61,7 @@ public class GUI_MULTI_Score : MonoBehaviour
                 nextPage.text = SmartLocalization.LanguageManager.Instance.GetTextValue("SD_HotSeatScorePlayerState.Button.SeeFinalScores");
                 nextButton.GetComponent<Image>().sprite = enabledButtonSprite;
             }
-            else
+            else if (GameController.Instance.currentGameMode != GameMode.MultiDevice)
             {
                 nextButton.interactable = true;
                 nextPage.text = SmartLocalization.LanguageManager.Instance.GetTextValue("SD_HotSeatScorePlayerState.Button.SeeFinalScores");

@@ -503,8 +503,9 @@ public class GameController : MonoBehaviour
 		if (currentGameMode == GameMode.SingleDevice || currentGameMode == GameMode.MultiDevice)
 		{
 			MultiplayerConnector connector = MultiplayerConnector.Instance;
-			if (connector.playerFinished == null)
-				connector.playerFinished = new bool[MAX_PLAYERS];
+			int players = currentGameMode == GameMode.SingleDevice ? PlayerController.Instance.ListOfPlayers.Count : MAX_PLAYERS;
+			if (connector.playerFinished == null || connector.playerFinished.Length != players)
+				connector.playerFinished = new bool[players];
 			if (connector.playerIsReady == null)
 				connector.playerIsReady = new bool[MAX_PLAYERS];
 			connector.ResetFinished();

@@ -17,6 +17,10 @@ public class Script_GUI_SystemButtons : MonoBehaviour
 
 		public void LocalizeButtons ()
 		{
+				foreach (Button button in SystemButtons) {
+						button.GetComponentsInChildren<TextMeshProUGUI> (true) [0].text = LanguageManager.Instance.GetTextValue ("SystemButton." + button.name);
+				}
+				ToggleMute.GetComponentsInChildren<TextMeshProUGUI> (true) [0].text = LanguageManager.Instance.GetTextValue ("SettingsState.Toggle.Label.Sounds");
 		}
 
 		public void BackAction ()

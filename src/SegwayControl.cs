@@ -96,7 +96,7 @@ public class SegwayControl : MiniGameControl {
 		}
 		
 		if(!gameCountdownOver)
-			if(CountdownToStart() != gameCountdownOver)
+			if(gameCountdownOver != CountdownToStart())
 				segwayPlayerController.on = true;
 			else
 				return;

@@ -52,8 +52,8 @@ public class TutorialController : MonoBehaviour {
 		tutorialWindow.SetActive(false);
 	}
 
-	//shows the current game's messages from..to (both included, to -1 = to the last), one at a time; play waits until each is dismissed
-	public void StartTutorial(int from, int to) {
+	//shows `count` of the current game's messages from `from` (-1 = to the last), one at a time; play waits until each is dismissed
+	public void StartTutorial(int from, int count) {
 		if (!MiniGameControl.ShowTutorial)
 			return;
 
@@ -61,13 +61,11 @@ public class TutorialController : MonoBehaviour {
 		if (game == null || game.tutorialMessages == null)
 			return;
 
-		if (to < 0 || to >= game.tutorialMessages.Length)
-			to = game.tutorialMessages.Length - 1;
-
-		for (int i = Mathf.Max(from, 0); i <= to; i++)
+		int to = count < 0 ? game.tutorialMessages.Length : Mathf.Min(from + count, game.tutorialMessages.Length);
+		for (int i = Mathf.Max(from, 0); i < to; i++)
 			pendingMessages.Enqueue(game.tutorialMessages[i]);
 
-		GlitchDebug.Log("Tutorial " + game.gameName + " " + from + ".." + to, "GAME");
+		GlitchDebug.Log("Tutorial " + game.gameName + " " + from + " (" + count + ")", "GAME");
 
 		if (!isShowingTutorial)
 			ShowNextMessage();

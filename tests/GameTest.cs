@@ -39,6 +39,43 @@ public abstract class GameTest : IDisposable
         Program.Run(1f);
     }
 
+    // From a fresh start through the terms and the story to the main menu.
+    protected static void ToMainMenu()
+    {
+        StartLevel(0);
+        Click("Accept");
+        Click("TapToStart");
+        Click("StoryButton1");
+        Click("StoryButton2");
+        Run(2);
+    }
+
+    // Dismisses the tutorial messages that come up.
+    protected static void DismissTutorials()
+    {
+        while (TutorialController.Instance.isShowingTutorial)
+            Click("TutorialOK");
+    }
+
+    // Starts the game on the intro card and, once it runs, ends it as the game does when its time is up.
+    protected static void PlayToResults(int points, int bonusActions)
+    {
+        Click("Start");
+        for (int i = 0; i < 4; i++)
+        {
+            DismissTutorials();
+            Run(1);
+        }
+        UnityEngine.Object.FindObjectOfType<MiniGameControl>().GoToResultsScreen(points, bonusActions);
+        Run(2);
+    }
+
+    // The text shown at the end of `path`.
+    protected static string Line(string path)
+    {
+        return Screen().Split('\n').First(l => l.Contains(path + ":")).Split(": ")[1].Trim();
+    }
+
     protected static GameState State { get { return GameController.Instance.GetCurrentGameState(); } }
 
     // The texts on screen, as `show` prints them.
@@ -56,7 +93,7 @@ public abstract class GameTest : IDisposable
         return Engine.AllObjects().FirstOrDefault(go => go.name == name);
     }
 
-    public void Dispose()
+    public virtual void Dispose()
     {
         Assert.Equal(0, Engine.ExceptionCount);
         Engine.Reset();

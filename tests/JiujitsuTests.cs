@@ -140,7 +140,7 @@ public class JiujitsuTests : IDisposable
         Assert.InRange(progress, 0.1f, 0.5f);
 
         // a finger far from the path ahead loses it
-        Finger(path[0] + new Vector3(300, 300, 0), TouchPhase.Moved);
+        Finger(new Vector3(-500, -500, 0), TouchPhase.Moved);
         Assert.False(challenge.IsInProgress());
         Assert.Equal(0f, challenge.progress);
         Finger(path[0], TouchPhase.Ended);

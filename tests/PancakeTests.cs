@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using TMPro;
 using UnityEngine;
@@ -7,33 +6,16 @@ using UnityEngine.UI;
 using Xunit;
 
 // The Pancake level (level 2) started directly, as `--level 2` does, and played through the game's own code.
-[Collection("Engine")]
-public class PancakeTests : IDisposable
+public class PancakeTests : GameTest
 {
     const float Frame = 1f / 30f;
     float lastScore = -1;
 
     public PancakeTests()
     {
-        Engine.LevelsPath = Path.Combine(AppContext.BaseDirectory, "levels");
-        Engine.ResourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
-        Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "pancake-tests-" + Guid.NewGuid().ToString("N"));
         SystemInfo.supportsAccelerometer = false;
-        Engine.Start(2);
+        StartLevel(2);
         EventController.Instance.OnUpdateScore += score => lastScore = score;
-    }
-
-    public void Dispose()
-    {
-        Engine.Reset();
-    }
-
-    static void Run(float seconds)
-    {
-        for (int i = 0; i < (int)Math.Ceiling(seconds / Frame - 0.001); i++)
-        {
-            Engine.Step(Frame);
-        }
     }
 
     static string Text(string path)
@@ -56,7 +38,6 @@ public class PancakeTests : IDisposable
     // Dismisses the tutorial messages that are up, then plays on through the countdown.
     static void DismissTutorialsAndCountDown()
     {
-        Run(0.2f);
         while (TutorialController.Instance.isShowingTutorial)
         {
             PressOK();
@@ -83,13 +64,10 @@ public class PancakeTests : IDisposable
         Assert.Equal(40, lastScore);
         Assert.Equal("4", Text("FlipChallenge/Flips"));
 
-        // left in the pan it burns, and the game ends with the points and one Great Flip
-        Run(15f);
-        while (TutorialController.Instance.isShowingTutorial)
-        {
-            PressOK();
-        }
-        Run(10f);
+        // left in the pan it burns (after the burning tip), and the game ends with the points and one Great Flip
+        Run(5f);
+        PressOK();
+        Run(6f);
         Assert.Equal(40, GameController.Instance.GetEndedGameScore());
         Assert.Equal(1, GameController.Instance.GetEndedGameBonusActions());
         Assert.Equal(GameState.State_SG_Score, GameController.Instance.GetCurrentGameState());
@@ -158,7 +136,7 @@ public class PancakeTests : IDisposable
         Run(3f);
         Assert.True(pancake);
         Assert.Equal(GameObject.Find("Roof").transform.position.y, pancake.transform.position.y, 3);
-        Assert.Equal(0f, lastScore < 0 ? 0f : lastScore);
+        Assert.True(lastScore <= 0);
 
         // a new pancake is in the pan: the next toss flies
         Toss(KeyCode.Alpha5);
@@ -168,25 +146,25 @@ public class PancakeTests : IDisposable
     [Fact]
     public void PancakeLeftInThePanSmokesThenBurnsAndEndsTheGame()
     {
+        // about half a second of the pancake in the pan has gone by after the countdown
         DismissTutorialsAndCountDown();
         GameObject flame = PancakeControl.instance.flameSystem;
-        Run(2.5f);
+        Run(2.3f);
         Assert.False(flame.activeSelf);
-        Run(1f);
+        Run(0.5f);
         Assert.True(flame.activeSelf);
         Assert.Equal("Flip it!", Text("PancakeHUD/FlashingText"));
 
-        // the burning tip comes a second later and holds the game until OK
+        // a second later the burning tip holds the game until OK
         Run(1f);
-        if (TutorialController.Instance.isShowingTutorial)
-        {
-            Run(5f);
-            Assert.NotEqual(GameState.State_SG_Score, GameController.Instance.GetCurrentGameState());
-            PressOK();
-        }
-        Run(2.6f);
+        Assert.Equal(GameController.Instance.GetCurrentGame().tutorialMessages[5].text, Text("TutorialWindow/TutorialMessage"));
+        Run(5f);
+        PressOK();
+        Run(1.5f);
         Assert.Equal(GameState.GameInProgress, GameController.Instance.GetCurrentGameState());
-        Run(4f);
+
+        // burnt at six seconds in the pan: the game is over
+        Run(4.5f);
         Assert.Equal(GameState.State_SG_Score, GameController.Instance.GetCurrentGameState());
         Assert.Equal(0, GameController.Instance.GetEndedGameScore());
     }
@@ -194,11 +172,7 @@ public class PancakeTests : IDisposable
     [Fact]
     public void TutorialHoldsPlayUntilEachMessageIsDismissed()
     {
-        if (!MiniGameControl.ShowTutorial)
-        {
-            GameController.Instance.ToggleTutorial();
-        }
-        Run(0.2f);
+        // a first play: the four intro messages (0,4) come up at once
         Assert.True(TutorialController.Instance.isShowingTutorial);
         Assert.Equal(0f, Time.timeScale);
         Assert.Equal("Tilt your device to move the pan.", Text("TutorialWindow/TutorialMessage"));
@@ -206,7 +180,7 @@ public class PancakeTests : IDisposable
         Run(5f);
         Assert.Null(Text("PancakeHUD/QuickText"));
 
-        for (int i = 1; i <= 4; i++)
+        for (int i = 1; i < 4; i++)
         {
             PressOK();
             Assert.Equal(0f, Time.timeScale);

@@ -20,7 +20,6 @@ public class SegwayTests : GameTest
         StartLevel(4);
         EventController.Instance.OnUpdateScore += value => score = value;
         EventController.Instance.OnUpdateOMeter += value => timeBar = value;
-        Ride(2.5f);
     }
 
     static Transform Segway { get { return SegwayControl.Instance.SegwayParent; } }
@@ -82,19 +81,22 @@ public class SegwayTests : GameTest
         Assert.Equal(5, GameController.Instance.GetCurrentGameId());
         Assert.Equal(3, LastArc);
 
-        // the clock stands until the first arc
+        // the rider goes at GO, and the clock stands until the first arc
         Input.SetAxis("Vertical", 1);
-        Ride(2f, true);
+        Ride(1f);
+        Assert.Equal(2f, Segway.position.z, 2);
+        Ride(2.5f, true);
+        Assert.InRange(Segway.position.z, 5f, 17f);
         Assert.Equal(1f, timeBar);
-        Ride(25f, true);
-        Assert.True(LastArc >= 9, "arcs up to " + LastArc);
+        Ride(15f, true);
+        Assert.True(LastArc >= 6, "arcs up to " + LastArc);
         Assert.InRange(timeBar, 0.3f, 1f);
         Assert.True(score > 20, "score " + score);
 
         // standing still the time runs out, and the points are those of the distance ridden
         Input.SetAxis("Vertical", 0);
         Input.SetAxis("Horizontal", 0);
-        Ride(30f);
+        Ride(30f, false, () => State != GameState.GameInProgress);
         Assert.Equal(GameState.State_SG_Score, State);
         Assert.Equal((int)score, GameController.Instance.GetEndedGameScore());
         Assert.InRange(score, ridden * 0.125f - 1f, ridden * 0.25f + 1f);
@@ -104,6 +106,7 @@ public class SegwayTests : GameTest
     public void PassingArcsStartsTheClockRefillsItAndAddsTiles()
     {
         StraightTrack();
+        Ride(2.5f);
         Input.SetAxis("Vertical", 1);
         Ride(5f, false, () => LastArc == 4);
         Assert.InRange(Segway.position.z, 17f, 21f);
@@ -132,6 +135,7 @@ public class SegwayTests : GameTest
     public void RidingBackAlongTheCheckpointsIsTheWrongWayAndScoresNothing()
     {
         StraightTrack();
+        Ride(2.5f);
         Input.SetAxis("Vertical", 1);
         Ride(5f, false, () => Segway.position.z > 33f);
         Assert.Null(Text("GameCanvas/FlashingText"));

@@ -111,10 +111,11 @@ namespace SmartLocalization
             }
         }
 
-        // The supported language matching the system's UI language, or null.
+        // The supported language matching the system's UI language (the invariant "C" culture is English), or null.
         public SmartCultureInfo GetSupportedSystemLanguage()
         {
-            return Find(CultureInfo.CurrentUICulture.TwoLetterISOLanguageName);
+            CultureInfo culture = CultureInfo.CurrentUICulture;
+            return Find(culture.Equals(CultureInfo.InvariantCulture) ? "en" : culture.TwoLetterISOLanguageName);
         }
 
         public List<SmartCultureInfo> GetSupportedLanguages()

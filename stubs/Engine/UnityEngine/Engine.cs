@@ -29,6 +29,7 @@ namespace UnityEngine
             pendingLevel = -1;
             Time.Reset();
             Input.Reset();
+            AudioListener.volume = 1f;
             Application.loadedLevel = 0;
             PlayerPrefs.Reload();
             Resources.Clear();
@@ -59,6 +60,7 @@ namespace UnityEngine
             Input.BeginFrame();
             foreach (MonoBehaviour mb in Ordered()) if (!mb.started && Live(mb)) { mb.started = true; Send(mb, "Start"); }
             PhysicsStep?.Invoke(Time.deltaTime);
+            Network.Poll();
             foreach (MonoBehaviour mb in Ordered()) if (mb.started && Live(mb)) Send(mb, "Update");
             RunCoroutines(Phase.Update);
             foreach (MonoBehaviour mb in Ordered()) if (mb.started && Live(mb)) Send(mb, "LateUpdate");

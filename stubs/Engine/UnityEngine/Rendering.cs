@@ -159,7 +159,8 @@ namespace UnityEngine
         public bool loop;
         public bool mute;
         public bool playOnAwake;
-        public readonly List<string> played = new List<string>();
+        public readonly List<string> played = new List<string>(); // what was heard: not while muted or AudioListener.volume is 0
+        bool audible { get { return !mute && AudioListener.volume > 0; } }
 
         public bool isPlaying { get { return playing && (loop || Time.unscaledTime < endTime); } }
         public void Play()
@@ -167,11 +168,11 @@ namespace UnityEngine
             if (clip == null) return;
             playing = true;
             endTime = Time.unscaledTime + clip.length;
-            played.Add(clip.name);
+            if (audible) played.Add(clip.name);
         }
         public void Stop() { playing = false; }
         public void Pause() { playing = false; }
-        public void PlayOneShot(AudioClip oneShot) { if (oneShot != null) played.Add(oneShot.name); }
+        public void PlayOneShot(AudioClip oneShot) { if (oneShot != null && audible) played.Add(oneShot.name); }
         public void PlayOneShot(AudioClip oneShot, float volumeScale) { PlayOneShot(oneShot); }
     }
     public class AudioListener : Behaviour

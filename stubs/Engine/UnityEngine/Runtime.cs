@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Text.Json;
+using System.Text.Json.Nodes;
 
 namespace UnityEngine
 {
@@ -189,8 +190,29 @@ namespace UnityEngine
         {
             if (prefabs.TryGetValue(name, out GameObject go)) return go;
             string file = Path.Combine(Engine.ResourcesPath, name + ".json");
-            go = File.Exists(file) ? Loader.BuildPrefab(File.ReadAllText(file)) : null;
+            string variant = Path.Combine(Engine.ResourcesPath, name + "." + Application.platform + ".json");
+            go = File.Exists(variant) ? Loader.BuildPrefab(Variant(File.ReadAllText(file), File.ReadAllText(variant)))
+                : File.Exists(file) ? Loader.BuildPrefab(File.ReadAllText(file)) : null;
             return prefabs[name] = go;
+        }
+
+        // A platform's build ships its own version of a prefab: <name>.<platform>.json maps object paths to what
+        // differs there (its components, other values; children listed are added).
+        static string Variant(string json, string variantJson)
+        {
+            JsonNode root = JsonNode.Parse(json);
+            foreach (var pair in JsonNode.Parse(variantJson).AsObject())
+            {
+                JsonNode node = root;
+                foreach (string part in pair.Key.Split('/'))
+                    node = node["children"].AsArray().First(c => (string)c["name"] == part);
+                foreach (var change in pair.Value.AsObject())
+                {
+                    if (change.Key != "children") node[change.Key] = change.Value.DeepClone();
+                    else foreach (JsonNode child in change.Value.AsArray()) node["children"].AsArray().Add(child.DeepClone());
+                }
+            }
+            return root.ToJsonString();
         }
         internal static void Clear() { prefabs.Clear(); }
 
