@@ -65,6 +65,7 @@ public static class Program
                 Console.WriteLine("Error in '" + line + "': " + e.Message);
             }
         }
+        Engine.Quit();
         return 0;
     }
 

@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 using MiniJSON;
 
@@ -89,6 +90,21 @@ public class AppInitializer : MonoBehaviour
 			ParseJSON(www);
 		else
 			GUI_Controller.Instance.NoInternetPopup.gameObject.SetActive(true);
+
+		string fontsPath = Application.persistentDataPath + "/fonts";
+		if (fontVersion > PlayerPrefs.GetInt("fontVersion"))
+		{
+			WWW fonts = new WWW(url_cn.Substring(0, url_cn.LastIndexOf('/') + 1) + "fonts");
+			yield return fonts;
+			if (string.IsNullOrEmpty(fonts.error))
+			{
+				File.WriteAllText(fontsPath, fonts.text);
+				PlayerPrefs.SetInt("fontVersion", (int)fontVersion);
+				PlayerPrefs.Save();
+			}
+		}
+		if (File.Exists(fontsPath))
+			StartCoroutine(GameDataController.Instance.UpdateFontAssets());
 	}
 
 	void ParseJSON(WWW www)

@@ -18,11 +18,14 @@ public static class AssetBundleManager {
 		bundles.Remove(name);
 	}
 
-	// Asset bundles cannot be read here: the bundle stays unloaded and the caller takes its failure path.
 	public static IEnumerator readAssetBundleFromFile(string name, string path)
 	{
 		string file = Path.Combine(path, name);
-		GlitchDebug.Log("AssetBundleManager: cannot read asset bundle " + file + (File.Exists(file) ? "" : " (no such file)"), "warning");
+		AssetBundle bundle = AssetBundle.LoadFromFile(file);
+		if (bundle != null)
+			bundles[name] = bundle;
+		else
+			GlitchDebug.Log("AssetBundleManager: cannot read asset bundle " + file, "warning");
 		yield break;
 	}
 }

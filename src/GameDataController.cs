@@ -393,7 +393,7 @@ public class GameDataController : MonoBehaviour {
 			}
 			if (true == fontsUpdated) {
 				GlitchDebug.Log("Refreshing styles!","warning");
-
+				RefreshStyles();
 			}
 		}
 

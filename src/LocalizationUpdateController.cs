@@ -1,6 +1,9 @@
+using System.Collections.Generic;
+using MiniJSON;
 using SmartLocalization;
+using UnityEngine;
 
-// Updates of the language files from AppInitializer.LocalizationURL; the shipped files are used as they are.
+// Updates the chosen language's texts from AppInitializer.LocalizationURL (<url><languageCode>.json: {"key": "text", ...}).
 public static class LocalizationUpdateController {
 	public static void TryUpdateLanguage(SmartCultureInfo culture)
 	{
@@ -8,6 +11,18 @@ public static class LocalizationUpdateController {
 		{
 			return;
 		}
-		GlitchDebug.Log("No localization update for " + culture.languageCode + " from " + AppInitializer.LocalizationURL, "info");
+		WWW www = new WWW(AppInitializer.LocalizationURL + culture.languageCode + ".json");
+		Dictionary<string, object> result = string.IsNullOrEmpty(www.error) ? Json.Deserialize(www.text) as Dictionary<string, object> : null;
+		if (result == null)
+		{
+			GlitchDebug.Log("No localization update for " + culture.languageCode + " from " + AppInitializer.LocalizationURL, "info");
+			return;
+		}
+		Dictionary<string, string> texts = new Dictionary<string, string>();
+		foreach (KeyValuePair<string, object> pair in result)
+		{
+			texts[pair.Key] = pair.Value as string;
+		}
+		LanguageManager.Instance.LoadTexts(culture.languageCode, texts);
 	}
 }

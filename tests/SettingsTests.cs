@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -166,5 +167,65 @@ public class SettingsTests : GameTest
             GlitchNative.DISABLE_GAMECENTER = false;
             Application.platform = platform;
         }
+    }
+
+    // A server of the test's own: the shipped settings with `fontVersion`, and `fonts` as its font bundle.
+    string Server(int fontVersion, string fonts)
+    {
+        string dir = Path.Combine(DataPath, "server");
+        Directory.CreateDirectory(dir);
+        string settings = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", "settings.json"));
+        File.WriteAllText(Path.Combine(dir, "settings.json"), settings.Replace("\"fontVersion\": 1", "\"fontVersion\": " + fontVersion));
+        File.WriteAllText(Path.Combine(dir, "fonts"), fonts);
+        return "file://" + dir + "/settings.json";
+    }
+
+    // The next launch, with its settings from `url`.
+    static void StartWith(string url)
+    {
+        Engine.Quit();
+        Engine.Start(0);
+        UnityEngine.Object.FindObjectOfType<AppInitializer>().url_cn = url;
+        Run(0.5f);
+    }
+
+    static string StoryFont()
+    {
+        return Find("StoryText1").GetComponent<TextMeshProUGUI>().font.atlas.name;
+    }
+
+    [Fact]
+    public void ANewerFontVersionGivesTheStyledTextsTheNewFontOnTheNextStart()
+    {
+        StartLevel(0);
+        Click("Accept");
+        Click("TapToStart");
+        Assert.Equal("en_es_pt_fr_it_atlas", StoryFont());
+
+        StartWith(Server(2, "{\"fonts\": [{\"name\": \"en_es_pt_fr_it_v2\", \"atlas\": \"atlas_en_v2\"}]}"));
+        Click("TapToStart");
+        Assert.Equal("atlas_en_v2", StoryFont());
+        Assert.Equal(2, PlayerPrefs.GetInt("fontVersion"));
+    }
+
+    [Fact]
+    public void ABrokenFontBundleIsDeletedAndResetsTheFontVersion()
+    {
+        StartWith(Server(2, "not a bundle"));
+        Assert.Equal(0, PlayerPrefs.GetInt("fontVersion"));
+        Assert.False(File.Exists(Path.Combine(DataPath, "fonts")));
+    }
+
+    [Fact]
+    public void ServerTextsOverrideTheShippedOnesOfTheChosenLanguage()
+    {
+        ToMainMenu();
+        Click("Settings");
+        Click("Language");
+        Click("Spanish");
+        Run(1);
+        Click("Back");
+        Click("Back");
+        Assert.Contains("Multiplayer/Label: Jugar con amigos", Screen());
     }
 }

@@ -42,16 +42,6 @@ public class StartTests : GameTest
 
 public class MenuTests : GameTest
 {
-    void ToMainMenu()
-    {
-        StartLevel(0);
-        Click("Accept");
-        Click("TapToStart");
-        Click("StoryButton1");
-        Click("StoryButton2");
-        Run(2);
-    }
-
     [Fact]
     public void BackWalksTheHotSeatSignUpBackToTheMainMenu()
     {

@@ -12,38 +12,10 @@ public class TournamentTests : GameTest
         User.tournamentHighscore = 0;
     }
 
-    static void ToMenu()
-    {
-        StartLevel(0);
-        Click("Accept");
-        Click("TapToStart");
-        Click("StoryButton1");
-        Click("StoryButton2");
-        Run(2);
-    }
-
-    static void Play(int points, int bonusActions)
-    {
-        Click("Start");
-        for (int i = 0; i < 4; i++)
-        {
-            while (TutorialController.Instance.isShowingTutorial)
-                Click("TutorialOK");
-            Run(1);
-        }
-        Object.FindObjectOfType<MiniGameControl>().GoToResultsScreen(points, bonusActions);
-        Run(2);
-    }
-
     static void Next(string button)
     {
         Click(button);
         Run(2);
-    }
-
-    static string Line(string path)
-    {
-        return Screen().Split('\n').First(l => l.Contains(path + ":")).Split(": ")[1].Trim();
     }
 
     static PlayerData Player(int i) { return PlayerController.Instance.ListOfPlayers[i]; }
@@ -51,7 +23,7 @@ public class TournamentTests : GameTest
     [Fact]
     public void PlayAllPlaysTheThreeGamesAndSavesTheTotal()
     {
-        ToMenu();
+        ToMainMenu();
         Click("PlayAll");
         Run(2);
         List<int> order = GameController.Instance.TournamentListOfGames.ToList();
@@ -61,7 +33,7 @@ public class TournamentTests : GameTest
             Assert.Equal(GameState.State_GameIntro, State);
             Assert.Equal(order[k], GameController.Instance.GetCurrentGameId());
             Assert.True(Find("Dot" + (k + 1)).activeInHierarchy);
-            Play(points[order[k]], 1);
+            PlayToResults(points[order[k]], 1);
             Assert.Equal(GameState.State_T_Score, State);
             Next(k < 2 ? "NextGame" : "TotalScores");
         }
@@ -81,7 +53,7 @@ public class TournamentTests : GameTest
     [Fact]
     public void TwoPlayerHotSeatNamesEachWinnerAndEndsWithTheCoins()
     {
-        ToMenu();
+        ToMainMenu();
         Click("Multiplayer");
         Click("Play");
         Click("TwoPlayers");
@@ -94,12 +66,12 @@ public class TournamentTests : GameTest
         for (int g = 0; g < 3; g++)
         {
             Assert.Equal("Player 1", Line("GameIntro/Start/Label"));
-            Play(scores[g, 0], 0);
+            PlayToResults(scores[g, 0], 0);
             Assert.Equal(GameState.State_SD_Score, State);
             Assert.Equal("Next player", Line("MultiScore/Next/Label"));
             Next("Next");
             Assert.Equal("Player 2", Line("GameIntro/Start/Label"));
-            Play(scores[g, 1], 0);
+            PlayToResults(scores[g, 1], 0);
             Assert.Equal("Winner!", Line("MultiScore/Players/" + winners[g] + "/Winner"));
             Assert.Equal(g < 2 ? "Next game" : "Final scores", Line("MultiScore/Next/Label"));
             Next("Next");
@@ -119,7 +91,7 @@ public class TournamentTests : GameTest
     [Fact]
     public void WinnersAreTheHighestScoresAndATieGoesToTheFirstPlayer()
     {
-        ToMenu();
+        ToMainMenu();
         Click("Multiplayer");
         Click("Play");
         Click("ThreePlayers");
@@ -142,7 +114,7 @@ public class TournamentTests : GameTest
     [Fact]
     public void EachGameGoesToEveryPlayerInTurnThenTheNextGameComes()
     {
-        ToMenu();
+        ToMainMenu();
         Click("Multiplayer");
         Click("Play");
         Click("ThreePlayers");
@@ -154,7 +126,7 @@ public class TournamentTests : GameTest
         {
             Assert.Equal(order[0], GameController.Instance.GetCurrentGameId());
             Assert.Same(Player(p), PlayerController.Instance.currentPlayer);
-            Play(10, 0);
+            PlayToResults(10, 0);
             Assert.True(MultiplayerConnector.Instance.playerFinished[p]);
             Next("Next");
         }

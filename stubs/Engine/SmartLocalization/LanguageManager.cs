@@ -111,6 +111,20 @@ namespace SmartLocalization
             }
         }
 
+        // Texts of a language from elsewhere (a server): they replace the shipped ones with the same keys.
+        public void LoadTexts(string languageCode, Dictionary<string, string> texts)
+        {
+            SmartCultureInfo culture = Find(languageCode);
+            if (culture == null)
+            {
+                return;
+            }
+            foreach (KeyValuePair<string, string> text in texts)
+            {
+                stringsByCode[culture.languageCode][text.Key] = text.Value;
+            }
+        }
+
         // The supported language matching the system's UI language (the invariant "C" culture is English), or null.
         public SmartCultureInfo GetSupportedSystemLanguage()
         {

@@ -1,4 +1,4 @@
-// Stand-in for Unity's runtime services: Time, Input, Screen, SystemInfo, Application, PlayerPrefs, Resources, Debug, WWW; the host sets what a device would.
+// Stand-in for Unity's runtime services: Time, Input, Screen, SystemInfo, Application, PlayerPrefs, Resources, Debug, WWW, AssetBundle; the host sets what a device would.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -257,9 +257,23 @@ namespace UnityEngine
         public void Dispose() { }
     }
 
+    // A bundle is a JSON file naming its font assets: {"fonts": [{"name": "en_es_pt_fr_it", "atlas": "<texture name>"}]}.
     public class AssetBundle : Object
     {
-        public T[] LoadAllAssets<T>() where T : Object { return new T[0]; }
+        readonly List<Object> assets = new List<Object>();
+
+        public static AssetBundle LoadFromFile(string path)
+        {
+            try
+            {
+                var bundle = new AssetBundle { name = Path.GetFileName(path) };
+                foreach (JsonNode font in JsonNode.Parse(File.ReadAllText(path))["fonts"].AsArray())
+                    bundle.assets.Add(new TMPro.TextMeshProFont { name = (string)font["name"], atlas = new Texture2D { name = (string)font["atlas"] } });
+                return bundle;
+            }
+            catch (Exception) { return null; }
+        }
+        public T[] LoadAllAssets<T>() where T : Object { return assets.OfType<T>().ToArray(); }
         public void Unload(bool unloadAllLoadedObjects) { }
     }
 
