@@ -20,6 +20,7 @@ public class GUI_Multi_tournament_Score : MonoBehaviour
     private void OnEnable()
     {
         shouldContinueUpdating = true;
+        secondPlace = null;
 
         for (int i = 0; i < 3; i++)
         {
