@@ -70,7 +70,6 @@ namespace UnityEngine
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX;
     }
     public class MeshRenderer : Renderer { }
     public class TrailRenderer : Renderer { public float time = 1f; }

@@ -69,8 +69,6 @@ namespace UnityEngine
         public static int touchCount { get { return touchList.Length; } }
         public static Touch[] touches { get { return touchList.ToArray(); } }
         public static Touch GetTouch(int index) { return touchList[index]; }
-        public static bool GetKey(KeyCode key) { return down.Contains(key); }
-        public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
         public static bool GetMouseButton(int button) { return buttons[button]; }
         public static bool GetMouseButtonDown(int button) { return buttonsDown[button]; }
@@ -162,7 +160,6 @@ namespace UnityEngine
         internal static void Reload() { prefs = null; }
 
         public static bool HasKey(string key) { return Prefs.ContainsKey(key); }
-        public static void DeleteKey(string key) { Prefs.Remove(key); Save(); }
         public static void SetString(string key, string value) { Set(key, value); }
         public static void SetInt(string key, int value) { Set(key, value); }
         public static void SetFloat(string key, float value) { Set(key, value); }
@@ -300,7 +297,6 @@ namespace UnityEngine
     {
         public static Color color { get; set; }
         public static void DrawLine(Vector3 from, Vector3 to) { }
-        public static void DrawWireCube(Vector3 center, Vector3 size) { }
         public static void DrawIcon(Vector3 center, string name) { }
     }
 }

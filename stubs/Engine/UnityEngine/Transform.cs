@@ -53,7 +53,6 @@ namespace UnityEngine
             Vector3 r = Quaternion.Inverse(localRotation) * (q - localPosition);
             return new Vector3(Div(r.x, localScale.x), Div(r.y, localScale.y), Div(r.z, localScale.z));
         }
-        public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
 
         public Vector3 position
         {
@@ -75,7 +74,6 @@ namespace UnityEngine
         public Vector3 up { get { return rotation * Vector3.up; } }
         public Vector3 right { get { return rotation * Vector3.right; } }
 
-        public void Translate(Vector3 d) { localPosition += localRotation * d; }
         public void Rotate(float x, float y, float z) { localRotation = localRotation * Quaternion.Euler(x, y, z); }
         public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
         public void LookAt(Vector3 target, Vector3 worldUp)
@@ -98,17 +96,6 @@ namespace UnityEngine
             return t;
         }
         public Transform FindChild(string path) { return Find(path); }
-        public bool IsChildOf(Transform p)
-        {
-            for (Transform t = this; t != null; t = t.parentT) if (t == p) return true;
-            return false;
-        }
-        public void SetAsLastSibling()
-        {
-            if (parentT == null) return;
-            parentT.children.Remove(this); parentT.children.Add(this);
-        }
-        public int GetSiblingIndex() { return parentT == null ? 0 : parentT.children.IndexOf(this); }
 
         internal string Path() { return parentT == null ? name : parentT.Path() + "/" + name; }
     }
