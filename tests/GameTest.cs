@@ -88,6 +88,18 @@ public abstract class GameTest : IDisposable
         return output.ToString();
     }
 
+    // The text of the active TextMeshPro object whose path ends with `path`, or null.
+    protected static string Text(string path)
+    {
+        GameObject go = Engine.AllObjects().FirstOrDefault(g => g.activeInHierarchy && PathOf(g.transform).EndsWith(path));
+        return go == null ? null : go.GetComponent<TMPro.TextMeshProUGUI>().text;
+    }
+
+    static string PathOf(Transform t)
+    {
+        return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+    }
+
     protected static GameObject Find(string name)
     {
         return Engine.AllObjects().FirstOrDefault(go => go.name == name);

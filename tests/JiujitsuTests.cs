@@ -7,43 +7,15 @@ using UnityEngine.UI;
 using Xunit;
 
 // The Jiujitsu level (level 3) started directly, as `--level 3` does, and played with swipes along the shown paths.
-[Collection("Engine")]
-public class JiujitsuTests : IDisposable
+public class JiujitsuTests : GameTest
 {
     const float Frame = 1f / 30f;
     float lastScore = -1;
 
     public JiujitsuTests()
     {
-        Engine.LevelsPath = Path.Combine(AppContext.BaseDirectory, "levels");
-        Engine.ResourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
-        Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "jiujitsu-tests-" + Guid.NewGuid().ToString("N"));
         Engine.Start(3);
         EventController.Instance.OnUpdateScore += score => lastScore = score;
-    }
-
-    public void Dispose()
-    {
-        Engine.Reset();
-    }
-
-    static void Run(float seconds)
-    {
-        for (int i = 0; i < (int)Math.Ceiling(seconds / Frame - 0.001); i++)
-        {
-            Engine.Step(Frame);
-        }
-    }
-
-    static string Text(string path)
-    {
-        GameObject go = Engine.AllObjects().FirstOrDefault(g => g.activeInHierarchy && PathOf(g.transform).EndsWith(path));
-        return go == null ? null : go.GetComponent<TextMeshProUGUI>().text;
-    }
-
-    static string PathOf(Transform t)
-    {
-        return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
     }
 
     // Dismisses the tutorial messages, then plays on through the countdown to the first challenge.

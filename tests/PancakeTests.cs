@@ -18,17 +18,6 @@ public class PancakeTests : GameTest
         EventController.Instance.OnUpdateScore += score => lastScore = score;
     }
 
-    static string Text(string path)
-    {
-        GameObject go = Engine.AllObjects().FirstOrDefault(g => g.activeInHierarchy && PathOf(g.transform).EndsWith(path));
-        return go == null ? null : go.GetComponent<TextMeshProUGUI>().text;
-    }
-
-    static string PathOf(Transform t)
-    {
-        return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
-    }
-
     static void PressOK()
     {
         Engine.AllObjects().First(g => g.name == "TutorialOK").GetComponent<Button>().Press();

@@ -6,17 +6,13 @@ using UnityEngine.UI;
 using Xunit;
 
 // The Purikura level (level 5) started directly, as `--level 5` does, and played with the mouse through the game's own code.
-[Collection("Engine")]
-public class PurikuraTests : IDisposable
+public class PurikuraTests : GameTest
 {
     const float Frame = 1f / 30f;
     float lastScore = -1;
 
     public PurikuraTests()
     {
-        Engine.LevelsPath = Path.Combine(AppContext.BaseDirectory, "levels");
-        Engine.ResourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
-        Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "purikura-tests-" + Guid.NewGuid().ToString("N"));
         Engine.Start(5);
         UnityEngine.Random.InitState(5);
         EventController.Instance.OnUpdateScore += score => lastScore = score;
@@ -27,13 +23,8 @@ public class PurikuraTests : IDisposable
         Run(5f);
     }
 
-    public void Dispose()
-    {
-        Engine.Reset();
-    }
-
     // Frames; the tutorial messages that come up are dismissed with their OK button.
-    static void Run(float seconds)
+    static new void Run(float seconds)
     {
         for (int i = 0; i < (int)Math.Ceiling(seconds / Frame - 0.001); i++)
         {

@@ -26,17 +26,6 @@ public class SegwayTests : GameTest
 
     static int LastArc { get { return UnityEngine.Object.FindObjectsOfType<Arc>().Max(a => a.arcID); } }
 
-    static string Text(string path)
-    {
-        GameObject go = Engine.AllObjects().FirstOrDefault(g => g.activeInHierarchy && PathOf(g.transform).EndsWith(path));
-        return go == null ? null : go.GetComponent<TextMeshProUGUI>().text;
-    }
-
-    static string PathOf(Transform t)
-    {
-        return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
-    }
-
     // Frames of play. Tutorial messages are dismissed as they come; a steering rider heads for the checkpoint
     // after the nearest one. The path ridden from the first arc on is summed up.
     void Ride(float seconds, bool steer = false, Func<bool> until = null)
