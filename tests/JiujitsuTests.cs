@@ -1,7 +1,5 @@
 using System;
-using System.IO;
 using System.Linq;
-using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
