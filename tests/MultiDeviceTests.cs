@@ -14,12 +14,7 @@ public class MultiDeviceTests : GameTest
 {
     static void ToMultiplayerMenu()
     {
-        StartLevel(0);
-        Click("Accept");
-        Click("TapToStart");
-        Click("StoryButton1");
-        Click("StoryButton2");
-        Run(2);
+        ToMainMenu();
         try { MasterServerProgram.Start(PlayerPrefs.GetInt("MasterServerPort")); }
         catch (SocketException) { } // already running (an earlier test, or one started by hand)
         Click("Multiplayer");
