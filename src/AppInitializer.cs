@@ -87,7 +87,13 @@ public class AppInitializer : MonoBehaviour
 		yield return www;
 
 		if (string.IsNullOrEmpty(www.error))
+		{
 			ParseJSON(www);
+			LocalizationUpdateController.TryUpdateLanguage(GameDataController.Instance.GetCurrentLanguage());
+			GameDataController.Instance.UpdateGameLocalizedVariables();
+			GUI_Controller.Instance.UpdateSystemButtonsLocalization();
+			GameController.Instance.RefreshGUILayout();
+		}
 		else
 			GUI_Controller.Instance.NoInternetPopup.gameObject.SetActive(true);
 

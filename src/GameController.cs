@@ -88,6 +88,7 @@ public class GameController : MonoBehaviour
 			reloadingScene = false;
 			currentGameState = stateBeforeReload;
 			GlitchDebug.Log("GameController: scene reloaded, back to " + currentGameState, "GUI");
+			RefreshGUILayout();
 		}
 
 		// from now on the mini-games are started by the intro card
@@ -183,6 +184,13 @@ public class GameController : MonoBehaviour
 			if (EventController.Instance.OnMiniGameStarted != null)
 				EventController.Instance.OnMiniGameStarted();
 		}
+	}
+
+	// lays the shown screen out again, so that its scripts set their texts anew
+	public void RefreshGUILayout()
+	{
+		if (guiReady)
+			GUI_Controller.Instance.SetGUILayout(currentGameState, GUI_Controller.TransitionType.None, 0f);
 	}
 
 	// screens that are shown over the festival (menu) level

@@ -26,6 +26,8 @@ public class Script_GUI_ToggleMute : MonoBehaviour
     //Function called when the toogle changes the value
     public void MuteSound()
     {
+        if (GetComponent<Toggle>().isOn == GameController.Instance.IsMute())
+            return;
         ++NumberOfChanges;
 
         GameController.Instance.MuteSound();

@@ -28,6 +28,7 @@ public abstract class GameTest : IDisposable
     protected static void Restart(int level = 0)
     {
         Engine.Quit();
+        AppInitializer.LocalizationURL = null;
         StartLevel(level);
     }
 

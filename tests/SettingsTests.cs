@@ -35,6 +35,7 @@ public class SettingsTests : GameTest
     {
         ToMainMenu();
         Click("Mute");
+        Assert.Contains("Mute[on]", Screen());
         int heard = Heard().Length;
         Click("Pancake");
         Run(2);
@@ -81,6 +82,8 @@ public class SettingsTests : GameTest
         Run(1);
         Assert.Equal(GameState.State_Languages, State);
         Assert.Equal(1, Application.loadedLevel);
+        Assert.True(Find("Spanish").GetComponent<Toggle>().isOn);
+        Assert.False(Find("English").GetComponent<Toggle>().isOn);
         Assert.Contains("Back/Label: Atrás", Screen());
 
         Click("Back");
@@ -93,7 +96,13 @@ public class SettingsTests : GameTest
         Assert.Contains("SystemButtons/Mute/Label: Sonidos", Screen());
 
         Restart();
-        Assert.Contains("SystemButtons/Settings/Label: Ajustes", Screen());
+        Click("TapToStart");
+        Click("StoryButton1");
+        Click("StoryButton2");
+        Run(2);
+        Assert.Contains("Multiplayer/Label: Jugar con amigos", Screen());
+        Assert.Contains("Pancake/Label: Panqueques", Screen());
+        Assert.Contains("Shop/Label: Tienda", Screen());
         Click("Settings");
         Click("Language");
         Click("English");
@@ -130,6 +139,8 @@ public class SettingsTests : GameTest
         Click("PrivacyPolicy");
         Assert.True(webView.Visible);
         Assert.EndsWith("privacy.html", webView.CurrentUrl);
+        Click("CloseWebview");
+        Assert.False(webView.Visible);
 
         StringWriter output = new StringWriter();
         TextWriter stdout = Console.Out;
@@ -214,18 +225,5 @@ public class SettingsTests : GameTest
         StartWith(Server(2, "not a bundle"));
         Assert.Equal(0, PlayerPrefs.GetInt("fontVersion"));
         Assert.False(File.Exists(Path.Combine(DataPath, "fonts")));
-    }
-
-    [Fact]
-    public void ServerTextsOverrideTheShippedOnesOfTheChosenLanguage()
-    {
-        ToMainMenu();
-        Click("Settings");
-        Click("Language");
-        Click("Spanish");
-        Run(1);
-        Click("Back");
-        Click("Back");
-        Assert.Contains("Multiplayer/Label: Jugar con amigos", Screen());
     }
 }
