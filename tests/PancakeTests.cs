@@ -40,6 +40,13 @@ public class PancakeTests : GameTest
         Engine.Step(Frame);
     }
 
+    static void Flick(float toY)
+    {
+        Program.Mouse(384, 600, "down");
+        Program.Mouse(384, toY, "drag");
+        Program.Mouse(384, toY, "up");
+    }
+
     [Fact]
     public void KickStartedPancakeIsPlayedToItsScore()
     {
@@ -47,16 +54,20 @@ public class PancakeTests : GameTest
         Assert.Equal(1, GameController.Instance.GetCurrentGameId());
         DismissTutorialsAndCountDown();
 
-        Toss(KeyCode.Alpha0);
-        Run(3f);
+        // a hard flick, the mouse dragged all the way down, makes a Great Flip; a gentle one scores fewer flips
+        Flick(0);
+        Run(1f);
         Assert.Equal(40, lastScore);
         Assert.Equal("4", Text("FlipChallenge/Flips"));
+        Assert.Equal("Great Flip!!", Text("PancakeHUD/BonusText"));
+        Flick(256);
+        Assert.Equal(60, lastScore);
 
         // left in the pan it burns (after the burning tip), and the game ends with the points and one Great Flip
         Run(5f);
         PressOK();
         Run(6f);
-        Assert.Equal(40, GameController.Instance.GetEndedGameScore());
+        Assert.Equal(60, GameController.Instance.GetEndedGameScore());
         Assert.Equal(1, GameController.Instance.GetEndedGameBonusActions());
         Assert.Equal(GameState.State_SG_Score, GameController.Instance.GetCurrentGameState());
     }
