@@ -25,6 +25,8 @@ public class WebGLTests : GameTest
         Assert.NotNull(Object.FindObjectOfType<Script_GUI_MaiMenuWebGL>());
         Assert.Null(Object.FindObjectOfType<Script_GUI_MaiMenu>());
         Assert.Equal("Play All", Line("MainMenu/PlayAll/Label"));
+        Assert.Contains("Clickable: Pancake, Jiujitsu, Segway, PlayAll, Settings, Mute[off]\n", Screen());
+        Assert.DoesNotContain("TotalCoins", Screen());
 
         LanguageManager.Instance.ChangeLanguage("es");
         Find("MainMenu").SetActive(false);
@@ -56,5 +58,6 @@ public class WebGLTests : GameTest
         Assert.Equal(300 + 2 * (50 + 25 + 50), total);
         Assert.Equal(total.ToString(), Line("T_TotalScores/HighscoreValue"));
         Assert.Equal(LanguageManager.Instance.GetTextValue("WebGL.GetApp.Label.DownloadFree"), Line("GetApp/DownloadFree"));
+        Assert.DoesNotContain("TotalCoins", Screen());
     }
 }
