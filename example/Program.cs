@@ -140,7 +140,7 @@ public static class Program
 
     static bool Usable(Selectable s)
     {
-        return s != null && s.IsInteractable();
+        return s != null && s.IsInteractable() && !s.IsCovered();
     }
 
     static IEnumerable<Selectable> Clickables()

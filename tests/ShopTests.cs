@@ -65,13 +65,14 @@ public class ShopTests : GameTest
     [Fact]
     public void BuyingWithCoinsFromPlayTakesThePriceAndMarksTheItem()
     {
-        PlayPancakeThenOpenItsItems(600, 600, 600);
-        Assert.Equal("120", Line("TotalCoins/Value"));
+        PlayPancakeThenOpenItsItems(600, 600, 300);
+        Assert.Equal("100", Line("TotalCoins/Value"));
         Click("Apron");
         Assert.Equal("Buy Apron for 100 coins?", Line("PopUpShop/Message"));
+        Assert.False(Program.Click("Chrome Pan"));
         Click("Yes");
 
-        Assert.Equal("20", Line("TotalCoins/Value"));
+        Assert.Equal("0", Line("TotalCoins/Value"));
         Assert.Equal("✔", Line("Apron/Bought/Mark"));
         Assert.DoesNotContain("Apron/PriceGroup", Screen());
         Assert.False(Find("PopUpShop").activeSelf);

@@ -1,6 +1,7 @@
 // Stand-in for Unity's UnityEngine.UI.Selectable, Button, Toggle and InputField (the engine is not on these machines).
 // Press(), setting isOn and EndEdit(text) are how the host clicks and types.
 using System;
+using System.Linq;
 using UnityEngine.Events;
 
 namespace UnityEngine.UI
@@ -29,6 +30,23 @@ namespace UnityEngine.UI
         public bool IsInteractable()
         {
             return interactable && enabled && gameObject.activeInHierarchy;
+        }
+
+        // Host-facing: an active raycast target stretched over its parent (a full-screen panel) that comes after this and its
+        // children in the same root, so is drawn above them, takes the pointer from this.
+        public bool IsCovered()
+        {
+            Transform[] order = transform.root.GetComponentsInChildren<Transform>();
+            foreach (Transform t in order.Skip(Array.IndexOf(order, transform) + GetComponentsInChildren<Transform>().Length))
+            {
+                Graphic g = t.GetComponent<Graphic>();
+                RectTransform r = t as RectTransform;
+                if (g != null && g.enabled && g.raycastTarget && r != null && r.anchorMin == Vector2.zero && r.anchorMax == new Vector2(1f, 1f))
+                {
+                    return true;
+                }
+            }
+            return false;
         }
     }
 
