@@ -5,25 +5,30 @@ public class DisturbingPaw : MonoBehaviour {
 	public Vector3 hiddenOffset = new Vector3(0, 8, 0);
 	public float moveTime = 0.4f;
 
-	private Vector3 coverPosition;		//where the level puts it: over the face in the photo frame
+	private Vector3 coverPosition;		//where the prefab puts it: over the face in the photo frame
 	private float cooldown;
 	private bool showing = false;
+	private bool targetsCame = false;	//the drop targets of the photo it came in for
 
-	void Start () {
+	void Awake () {
 		coverPosition = transform.position;
 		transform.position = coverPosition + hiddenOffset;
 		cooldown = PurakuriController.Instance.initialBearPawCooldown;
 	}
 
 	void Update () {
-		//only disturbs while there are drop targets to cover
+		//only disturbs while its photo's drop targets are there, and leaves with them
 		bool targetsShown = FindObjectsOfType<DropTarget>().Length > 0;
-		if (showing) {
-			if (!targetsShown)
+		if (!targetsShown) {
+			if (targetsCame) {
 				Hide(false);
+				enabled = false;
+				Destroy(gameObject, moveTime);
+			}
 			return;
 		}
-		if (!targetsShown)
+		targetsCame = true;
+		if (showing)
 			return;
 
 		cooldown -= Time.deltaTime;

@@ -611,6 +611,7 @@ public class PurakuriController : MiniGameControl
 			{
 				//reset
 				challengeHasPawChance = challengeHasPawChanceIncr;
+				Instantiate(BearpawPrefab);
 			}
 			else
 			{

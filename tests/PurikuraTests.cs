@@ -134,4 +134,33 @@ public class PurikuraTests : GameTest
         Assert.True(target);
         Assert.True(sticker.transform.position.y < target.transform.position.y - 2f);
     }
+
+    [Fact]
+    public void PawComesOnlyWhereTheRollHitsFromTheThirdPhotoAndIsTappedAway()
+    {
+        PurakuriController game = PurakuriController.Instance;
+        // photos are finished until a paw comes in: none in the first two
+        int photo = 0;
+        for (; !UnityEngine.Object.FindObjectOfType<DisturbingPaw>(); photo++)
+        {
+            foreach (DropTarget target in UnityEngine.Object.FindObjectsOfType<DropTarget>())
+                Drag(StickerFor(target, true), target.transform.position);
+            Run(2f);
+        }
+        // the roll that brought it in hit: the chance starts over
+        Assert.True(photo >= 2);
+        Assert.Equal(game.challengeHasPawChanceIncr, game.challengeHasPawChance);
+
+        // after its cooldown it covers the face; tapped away, it lets the photo finish and leaves with it for the next
+        DisturbingPaw paw = UnityEngine.Object.FindObjectOfType<DisturbingPaw>();
+        Vector3 face = GameObject.Find("Frame").transform.position;
+        Run(game.initialBearPawCooldown);
+        Assert.Equal(face, paw.transform.position);
+        MouseDrag(face, face);
+        foreach (DropTarget target in UnityEngine.Object.FindObjectsOfType<DropTarget>())
+            Drag(StickerFor(target, true), target.transform.position);
+        Run(2f);
+        Assert.False(paw);
+        Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType<DropTarget>());
+    }
 }
