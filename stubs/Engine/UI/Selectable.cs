@@ -41,7 +41,7 @@ namespace UnityEngine.UI
             {
                 Graphic g = t.GetComponent<Graphic>();
                 RectTransform r = t as RectTransform;
-                if (g != null && g.enabled && g.raycastTarget && r != null && r.anchorMin == Vector2.zero && r.anchorMax == new Vector2(1f, 1f))
+                if (g != null && g.enabled && r != null && r.anchorMin == Vector2.zero && r.anchorMax == new Vector2(1f, 1f))
                 {
                     return true;
                 }
