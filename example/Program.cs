@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -36,8 +35,6 @@ public static class Program
         }
         Directory.CreateDirectory(data);
         Application.persistentDataPath = Path.GetFullPath(data);
-        Engine.ResourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
-        Engine.LevelsPath = Path.Combine(AppContext.BaseDirectory, "levels");
 
         Engine.Start(level);
         Run(Settle);
@@ -232,13 +229,10 @@ public static class Program
 
     public static void Show()
     {
-        Type type = Type.GetType("GameController, Game")
-            ?? AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType("GameController")).FirstOrDefault(t => t != null);
-        UnityEngine.Object controller = type == null ? null : UnityEngine.Object.FindObjectOfType(type);
+        GameController controller = UnityEngine.Object.FindObjectOfType<GameController>();
         if (controller != null)
         {
-            MethodInfo method = type.GetMethod("GetCurrentGameState", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
-            Console.WriteLine("State: " + (method == null ? "?" : method.Invoke(controller, null)));
+            Console.WriteLine("State: " + controller.GetCurrentGameState());
         }
         foreach (GameObject go in Engine.AllObjects())
         {

@@ -1,4 +1,5 @@
 using UnityEngine;
+using GlitchTouches;
 
 // A swipe path: its child transforms are the waypoints, in order.
 public class Challenge : MonoBehaviour {
@@ -155,38 +156,22 @@ public class Challenge : MonoBehaviour {
 	}
 
 	private bool FindPointerNear( Vector3 start, float maxDistance ) {
-		if ( Input.touchCount > 0 ) {
-			foreach ( Touch touch in Input.touches ) {
-				if ( touch.phase != TouchPhase.Ended && touch.phase != TouchPhase.Canceled && Vector3.Distance( ToWorld( touch.position ), start ) <= maxDistance ) {
-					pointerID = touch.fingerId;
-					return true;
-				}
+		foreach ( GlitchTouch touch in InputHelper.GetTouches() ) {
+			if ( touch.phase != TouchPhase.Ended && touch.phase != TouchPhase.Canceled && Vector3.Distance( ToWorld( touch.position ), start ) <= maxDistance ) {
+				pointerID = touch.fingerId;
+				return true;
 			}
-			return false;
-		}
-
-		if ( Input.GetMouseButton( 0 ) && Vector3.Distance( ToWorld( Input.mousePosition ), start ) <= maxDistance ) {
-			pointerID = -1;
-			return true;
 		}
 		return false;
 	}
 
 	private bool GetPointer( int id, out Vector3 point ) {
 		point = Vector3.zero;
-		if ( Input.touchCount > 0 ) {
-			foreach ( Touch touch in Input.touches ) {
-				if ( touch.fingerId == id && touch.phase != TouchPhase.Ended && touch.phase != TouchPhase.Canceled ) {
-					point = ToWorld( touch.position );
-					return true;
-				}
+		foreach ( GlitchTouch touch in InputHelper.GetTouches() ) {
+			if ( touch.fingerId == id && touch.phase != TouchPhase.Ended && touch.phase != TouchPhase.Canceled ) {
+				point = ToWorld( touch.position );
+				return true;
 			}
-			return false;
-		}
-
-		if ( id == -1 && Input.GetMouseButton( 0 ) ) {
-			point = ToWorld( Input.mousePosition );
-			return true;
 		}
 		return false;
 	}

@@ -47,8 +47,6 @@ public class GameController : MonoBehaviour
 					GlitchDebug.Log("************************** GameController is taken from _GUIController **************************", "GUI");
 					GameObject guiObject = GUI_Controller.Instance.gameObject;
 					_instance = guiObject.GetComponent<GameController>();
-					if (_instance == null)
-						_instance = guiObject.AddComponent<GameController>();
 				}
 			}
 			return _instance;
@@ -501,11 +499,6 @@ public class GameController : MonoBehaviour
 				player.currentCoins = 0;
 				player.currentTournamenetScore = 0;
 			}
-		}
-		if (PlayerController.Instance.currentPlayer != null)
-		{
-			PlayerController.Instance.ResetT_CurrentPlayer();
-			PlayerController.Instance.currentPlayer.currentListOfGamesPlayed.Clear();
 		}
 
 		if (currentGameMode == GameMode.SingleDevice || currentGameMode == GameMode.MultiDevice)

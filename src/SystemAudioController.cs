@@ -10,13 +10,8 @@ public class SystemAudioController : MonoBehaviour {
 	public static SystemAudioController Instance {
 		get {
 			if (_instance == null) {
-				Object prefab = Resources.Load("_SystemAudioController", typeof(GameObject));
-				if (prefab != null) {
-					GameObject audioObject = Instantiate(prefab) as GameObject;
-					_instance = audioObject.GetComponent<SystemAudioController>();
-				} else {
-					_instance = new GameObject("_SystemAudioController").AddComponent<SystemAudioController>();
-				}
+				GameObject audioObject = Instantiate(Resources.Load("_SystemAudioController", typeof(GameObject))) as GameObject;
+				_instance = audioObject.GetComponent<SystemAudioController>();
 			}
 			return _instance;
 		}

@@ -13,8 +13,6 @@ public abstract class GameTest : IDisposable
 
     protected GameTest()
     {
-        Engine.ResourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
-        Engine.LevelsPath = Path.Combine(AppContext.BaseDirectory, "levels");
         Application.persistentDataPath = DataPath;
     }
 
@@ -51,11 +49,14 @@ public abstract class GameTest : IDisposable
         Run(2);
     }
 
-    // Dismisses the tutorial messages that come up.
+    // Dismisses the tutorial messages that come up, a frame after each.
     protected static void DismissTutorials()
     {
         while (TutorialController.Instance.isShowingTutorial)
-            Click("TutorialOK");
+        {
+            Assert.True(Program.Click("TutorialOK"));
+            Run(0.01f);
+        }
     }
 
     // Starts the game on the intro card and, once it runs, ends it as the game does when its time is up.

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 // The Jiujitsu level (level 3) started directly, as `--level 3` does, and played with swipes along the shown paths.
@@ -20,11 +19,7 @@ public class JiujitsuTests : GameTest
     static void DismissTutorialsAndCountDown()
     {
         Run(2.5f);
-        while (TutorialController.Instance.isShowingTutorial)
-        {
-            Engine.AllObjects().First(g => g.name == "TutorialOK").GetComponent<Button>().Press();
-            Engine.Step(Frame);
-        }
+        DismissTutorials();
     }
 
     // One finger (and the mouse with it), as the example host's `mouse X Y down|drag|up` sets them.

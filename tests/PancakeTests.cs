@@ -1,7 +1,5 @@
 using System;
-using System.Linq;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 // The Pancake level (level 2) started directly, as `--level 2` does, and played through the game's own code.
@@ -17,19 +15,10 @@ public class PancakeTests : GameTest
         EventController.Instance.OnUpdateScore += score => lastScore = score;
     }
 
-    static void PressOK()
-    {
-        Engine.AllObjects().First(g => g.name == "TutorialOK").GetComponent<Button>().Press();
-        Engine.Step(Frame);
-    }
-
     // Dismisses the tutorial messages that are up, then plays on through the countdown.
     static void DismissTutorialsAndCountDown()
     {
-        while (TutorialController.Instance.isShowingTutorial)
-        {
-            PressOK();
-        }
+        DismissTutorials();
         Run(2f);
     }
 
@@ -65,7 +54,7 @@ public class PancakeTests : GameTest
 
         // left in the pan it burns (after the burning tip), and the game ends with the points and one Great Flip
         Run(5f);
-        PressOK();
+        DismissTutorials();
         Run(6f);
         Assert.Equal(60, GameController.Instance.GetEndedGameScore());
         Assert.Equal(1, GameController.Instance.GetEndedGameBonusActions());
@@ -158,7 +147,7 @@ public class PancakeTests : GameTest
         Run(1f);
         Assert.Equal(GameController.Instance.GetCurrentGame().tutorialMessages[5].text, Text("TutorialWindow/TutorialMessage"));
         Run(5f);
-        PressOK();
+        DismissTutorials();
         Run(1.5f);
         Assert.Equal(GameState.GameInProgress, GameController.Instance.GetCurrentGameState());
 
@@ -181,11 +170,11 @@ public class PancakeTests : GameTest
 
         for (int i = 1; i < 4; i++)
         {
-            PressOK();
+            Click("TutorialOK");
             Assert.Equal(0f, Time.timeScale);
             Assert.Equal(GameController.Instance.GetCurrentGame().tutorialMessages[i].text, Text("TutorialWindow/TutorialMessage"));
         }
-        PressOK();
+        DismissTutorials();
         Assert.False(TutorialController.Instance.isShowingTutorial);
         Assert.Equal(1f, Time.timeScale);
         Assert.Null(Text("TutorialWindow/TutorialMessage"));

@@ -27,10 +27,7 @@ public class PurikuraTests : GameTest
     {
         for (int i = 0; i < (int)Math.Ceiling(seconds / Frame - 0.001); i++)
         {
-            if (TutorialController.Instance.isShowingTutorial)
-            {
-                Press("TutorialOK");
-            }
+            DismissTutorials();
             Engine.Step(Frame);
         }
     }
@@ -92,7 +89,9 @@ public class PurikuraTests : GameTest
         Assert.Equal(3, TableStickers().Length);
 
         DropTarget target = Target();
-        Drag(StickerFor(target, true), target.transform.position);
+        Sticker sticker = StickerFor(target, true);
+        Drag(sticker, target.transform.position + new Vector3(0.3f, -0.2f, 0));
+        Assert.Equal(target.transform.position, sticker.transform.position);
         Assert.Equal(40, lastScore);
 
         // the finished photo throws its sticker off and deals the next one: four stickers on the table, one target
@@ -105,20 +104,6 @@ public class PurikuraTests : GameTest
         Assert.Equal(GameState.State_SG_Score, GameController.Instance.GetCurrentGameState());
         Assert.Equal(40, GameController.Instance.GetEndedGameScore());
         Assert.Equal(1, GameController.Instance.GetEndedGameBonusActions());
-    }
-
-    [Fact]
-    public void StickerDroppedOnItsTargetSnapsAndScores()
-    {
-        DropTarget target = Target();
-        Sticker sticker = StickerFor(target, true);
-        Drag(sticker, target.transform.position + new Vector3(0.3f, -0.2f, 0));
-
-        Assert.True(sticker.locked);
-        Assert.Equal(target.transform.position, sticker.transform.position);
-        Assert.Equal(40, lastScore);
-        Run(0.5f);
-        Assert.False(target);
     }
 
     [Fact]

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 // The Segway level (level 4) started directly, as `--level 4` does, and ridden through the game's own code.
@@ -31,10 +30,7 @@ public class SegwayTests : GameTest
     {
         for (int i = 0; i < (int)Math.Ceiling(seconds / Frame - 0.001) && (until == null || !until()); i++)
         {
-            if (TutorialController.Instance.isShowingTutorial)
-            {
-                Find("TutorialOK").GetComponent<Button>().Press();
-            }
+            DismissTutorials();
             if (steer)
             {
                 TrackCheckpoint current = CheckpointControl.instance.GetCurrentCheckpoint(Segway.position);

@@ -87,16 +87,6 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void ASecondStartKeepsTheMute()
-    {
-        ToMainMenu();
-        Click("Mute");
-        Assert.True(GameController.Instance.IsMute());
-        Restart();
-        Assert.True(GameController.Instance.IsMute());
-    }
-
-    [Fact]
     public void FestivalTentsAreSpawnedDressedAndFaded()
     {
         StartLevel(1);

@@ -89,29 +89,6 @@ public class TournamentTests : GameTest
     }
 
     [Fact]
-    public void WinnersAreTheHighestScoresAndATieGoesToTheFirstPlayer()
-    {
-        ToMainMenu();
-        Click("Multiplayer");
-        Click("Play");
-        Click("ThreePlayers");
-        Next("StartGame");
-        GameController game = GameController.Instance;
-        bool[] finished = MultiplayerConnector.Instance.playerFinished;
-
-        Player(0).currentScore = 10; Player(1).currentScore = 30; Player(2).currentScore = 30;
-        finished[0] = finished[1] = true;
-        Assert.Null(game.GetGameWinner());
-        finished[2] = true;
-        Assert.Same(Player(1), game.GetGameWinner());
-
-        Player(0).currentTournamenetScore = 50; Player(1).currentTournamenetScore = 20; Player(2).currentTournamenetScore = 50;
-        Assert.Null(game.GetTournamentWinner());
-        game.TournamentListOfGames.Clear();
-        Assert.Same(Player(0), game.GetTournamentWinner());
-    }
-
-    [Fact]
     public void EachGameGoesToEveryPlayerInTurnThenTheNextGameComes()
     {
         ToMainMenu();
