@@ -68,6 +68,7 @@ public class SegwayTests : GameTest
         Assert.Equal(GameState.GameInProgress, State);
         Assert.Equal(5, GameController.Instance.GetCurrentGameId());
         Assert.Equal(3, LastArc);
+        Assert.False(Find("Helmet").GetComponent<Renderer>().enabled || Find("Jacket").GetComponent<Renderer>().enabled);
 
         // the rider goes at GO, and the clock stands until the first arc
         Input.SetAxis("Vertical", 1);
@@ -117,6 +118,23 @@ public class SegwayTests : GameTest
         Ride(10f, false, () => LastArc == 9);
         Assert.Equal(9, LastArc);
         Assert.Equal(7, GameObject.Find("Track").transform.childCount);
+    }
+
+    [Fact]
+    public void ArcsOfTurnedTilesArePassedAcrossTheRoad()
+    {
+        // a right turn first, then straight tiles heading +x
+        TrackControl track = UnityEngine.Object.FindObjectOfType<TrackControl>();
+        track.tilePrefabs = new[] { track.tilePrefabs[2], track.tilePrefabs[0] };
+        track.MakeRandomTrack();
+        Input.SetAxis("Vertical", 1);
+        Ride(10f, true, () => LastArc == 4);
+        Assert.InRange(Segway.position.x, 8f, 11f);
+        Ride(10f, true, () => LastArc == 5);
+        Engine.Step(Frame);
+        Assert.InRange(Segway.position.x, 28f, 31f);
+        Assert.InRange(timeBar, 0.99f, 1f);
+        Assert.Equal("Perfect Ride!", Text("GameCanvas/BonusText"));
     }
 
     [Fact]

@@ -116,15 +116,9 @@ namespace UnityEngine
             foreach (JsonProperty prop in values.EnumerateObject())
             {
                 if (prop.Name == "type") continue;
-                if (prop.Name == "enabled" && target is Component comp) { SetEnabled(comp, prop.Value.GetBoolean()); continue; }
+                if (prop.Name == "enabled" && target is Behaviour b) { b.enabledFlag = prop.Value.GetBoolean(); continue; }
                 SetMember(target, prop.Name, prop.Value, scope);
             }
-        }
-
-        static void SetEnabled(Component c, bool on)
-        {
-            if (c is Behaviour b) b.enabledFlag = on;
-            else c.GetType().GetProperty("enabled")?.SetValue(c, on);
         }
 
         static void SetMember(object target, string name, JsonElement value, Scope scope)

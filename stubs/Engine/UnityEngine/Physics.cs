@@ -109,14 +109,30 @@ namespace UnityEngine
         }
     }
 
-    // Colliders are world-axis boxes: the local box's center placed by the transform, its size times the lossy scale.
+    // Colliders are boxes that turn with their object: the local box's center placed by the transform, its size times the lossy scale;
+    // bounds is the world-axis box around the turned one.
     public class Collider : Component
     {
         public bool isTrigger;
         public bool enabled { get; set; } = true;
 
         public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
-        public Bounds bounds { get { return PhysicsWorld.Box(transform, LocalCenter, LocalSize, false); } }
+        public Bounds bounds
+        {
+            get
+            {
+                Vector3[] h = HalfAxes();
+                return new Bounds(transform.TransformPoint(LocalCenter), 2f * new Vector3(Radius(h, Vector3.right), Radius(h, Vector3.up), Radius(h, Vector3.forward)));
+            }
+        }
+        internal Vector3[] HalfAxes()
+        {
+            Vector3 h = Vector3.Scale(LocalSize, transform.lossyScale) * 0.5f;
+            Quaternion r = transform.rotation;
+            return new[] { r * new Vector3(h.x, 0f, 0f), r * new Vector3(0f, h.y, 0f), r * new Vector3(0f, 0f, h.z) };
+        }
+        // Half the box's extent along the unit axis n.
+        internal static float Radius(Vector3[] halfAxes, Vector3 n) { return halfAxes.Sum(a => Mathf.Abs(Vector3.Dot(a, n))); }
         internal virtual Vector3 LocalCenter { get { return Vector3.zero; } }
         internal virtual Vector3 LocalSize { get { return Vector3.one; } }
     }
@@ -138,7 +154,7 @@ namespace UnityEngine
         public Vector2 offset;
 
         public Rigidbody2D attachedRigidbody { get { return GetComponentInParent<Rigidbody2D>(); } }
-        public Bounds bounds { get { return PhysicsWorld.Box(transform, offset, LocalSize, true); } }
+        public Bounds bounds { get { return PhysicsWorld.Box(transform, offset, LocalSize); } }
         internal virtual Vector2 LocalSize { get { return new Vector2(1f, 1f); } }
     }
 
@@ -349,7 +365,7 @@ namespace UnityEngine
                     if ((a.body == null && b.body == null) || (a.body != null && ReferenceEquals(a.body, b.body))) continue;
                     bool trigger = a.trigger || b.trigger;
                     if (!trigger && !Moving(a.body) && !Moving(b.body)) continue;
-                    if (!Overlap(a.bounds, b.bounds)) continue;
+                    if (flat ? !Overlap(a.bounds, b.bounds) : !Overlap((Collider)a.collider, (Collider)b.collider)) continue;
                     now[(a.collider, b.collider)] = trigger;
                     if (contacts.Remove((a.collider, b.collider)) | contacts.Remove((b.collider, a.collider))) continue;
                     messages.Add(() => { Notify(a, b, trigger, "Enter", before); Notify(b, a, trigger, "Enter", before); });
@@ -404,6 +420,17 @@ namespace UnityEngine
             return true;
         }
 
+        // Separating axes on the faces of both boxes: exact while they turn about one shared axis (tiles about the vertical, pancakes about x).
+        static bool Overlap(Collider a, Collider b)
+        {
+            Vector3[] ha = a.HalfAxes(), hb = b.HalfAxes();
+            Vector3 d = b.bounds.center - a.bounds.center;
+            foreach (Transform t in new[] { a.transform, b.transform })
+                foreach (Vector3 n in new[] { t.right, t.up, t.forward })
+                    if (Mathf.Abs(Vector3.Dot(d, n)) > Collider.Radius(ha, n) + Collider.Radius(hb, n) + Skin) return false;
+            return true;
+        }
+
         // Sends the message to every script of the collider's object, and of its rigidbody's object if that is another one.
         void Notify(Shape self, Shape other, bool trigger, string phase, Dictionary<Component, Vector3> before)
         {
@@ -441,12 +468,11 @@ namespace UnityEngine
                     foreach (T c in go.components.OfType<T>().ToList()) yield return c;
         }
 
-        // The world-axis box of a local box (center, size): centred on the transformed center, sized by the lossy scale; rotation is ignored.
-        internal static Bounds Box(Transform t, Vector3 center, Vector3 size, bool flat)
+        // The world-axis box of a flat local box (center, size): centred on the transformed center, sized by the lossy scale; rotation is ignored.
+        internal static Bounds Box(Transform t, Vector3 center, Vector3 size)
         {
             Vector3 s = Vector3.Scale(size, t.lossyScale);
-            s = new Vector3(Mathf.Abs(s.x), Mathf.Abs(s.y), flat ? 0f : Mathf.Abs(s.z));
-            return new Bounds(t.TransformPoint(center), s);
+            return new Bounds(t.TransformPoint(center), new Vector3(Mathf.Abs(s.x), Mathf.Abs(s.y), 0f));
         }
 
         // Slab test of the line origin + direction * t against the box on the first dims axes: t where it enters, and through which axis.
