@@ -164,23 +164,10 @@ namespace UnityEngine
         internal override Vector2 LocalSize { get { return size; } }
     }
 
-    // The other side of a contact (relativeVelocity = other's velocity minus own, as before the step).
+    // The other side of a contact.
     public class Collision
     {
-        public Collider collider;
-        public Rigidbody rigidbody;
         public Transform transform;
-        public GameObject gameObject;
-        public Vector3 relativeVelocity;
-    }
-
-    public class Collision2D
-    {
-        public Collider2D collider;
-        public Rigidbody2D rigidbody;
-        public Transform transform;
-        public GameObject gameObject;
-        public Vector2 relativeVelocity;
     }
 
     public struct Ray
@@ -198,9 +185,7 @@ namespace UnityEngine
 
     public struct RaycastHit
     {
-        public Vector3 point;
-        public Vector3 normal;
-        public float distance;
+        internal float distance;
         public Vector2 textureCoord;
         public Collider collider;
 
@@ -213,10 +198,7 @@ namespace UnityEngine
 
     public struct RaycastHit2D
     {
-        public Vector2 point;
-        public Vector2 normal;
-        public float distance;
-        public float fraction;
+        internal float fraction;
         public Collider2D collider;
 
         public Rigidbody2D rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
@@ -278,11 +260,10 @@ namespace UnityEngine
             {
                 if (!c.enabled || (layerMask & (1 << c.gameObject.layer)) == 0) continue;
                 Bounds b = c.bounds;
-                if (!PhysicsWorld.Slab(ray.origin, ray.direction, b, 3, out float t, out int axis) || t < 0f || t > maxDistance) continue;
+                if (!PhysicsWorld.Slab(ray.origin, ray.direction, b, 3, out float t) || t < 0f || t > maxDistance) continue;
                 if (found && t >= hitInfo.distance) continue;
                 found = true;
-                Vector3 p = ray.GetPoint(t), normal = Vector3.zero;
-                PhysicsWorld.Set(ref normal, axis, PhysicsWorld.Get(ray.direction, axis) > 0f ? -1f : 1f);
+                Vector3 p = ray.GetPoint(t);
                 // Texture coordinates on the face hit of the collider's own box, so they turn with the object.
                 Vector3 lp = c.transform.InverseTransformPoint(p) - c.LocalCenter, ls = c.LocalSize;
                 int face = 0;
@@ -292,7 +273,7 @@ namespace UnityEngine
                 var lb = new Bounds(Vector3.zero, ls);
                 hitInfo = new RaycastHit
                 {
-                    point = p, normal = normal, distance = t, collider = c,
+                    distance = t, collider = c,
                     textureCoord = new Vector2(PhysicsWorld.Fraction(lp, lb, u), PhysicsWorld.Fraction(lp, lb, v))
                 };
             }
@@ -309,17 +290,11 @@ namespace UnityEngine
         public static RaycastHit2D[] LinecastAll(Vector2 start, Vector2 end, int layerMask = DefaultRaycastLayers)
         {
             var hits = new List<RaycastHit2D>();
-            Vector2 d = end - start;
-            float length = Mathf.Sqrt(d.x * d.x + d.y * d.y);
             foreach (Collider2D c in PhysicsWorld.Live<Collider2D>())
             {
                 if (!c.enabled || (layerMask & (1 << c.gameObject.layer)) == 0) continue;
-                if (!PhysicsWorld.Slab(start, d, c.bounds, 2, out float t, out int axis) || t > 1f) continue;
-                Vector2 normal = Vector2.zero;
-                if (t <= 0f) { t = 0f; normal = length > 0f ? d * (-1f / length) : Vector2.zero; }
-                else if (axis == 0) normal.x = d.x > 0f ? -1f : 1f;
-                else normal.y = d.y > 0f ? -1f : 1f;
-                hits.Add(new RaycastHit2D { point = start + d * t, normal = normal, fraction = t, distance = t * length, collider = c });
+                if (!PhysicsWorld.Slab(start, end - start, c.bounds, 2, out float t) || t > 1f) continue;
+                hits.Add(new RaycastHit2D { fraction = Mathf.Max(t, 0f), collider = c });
             }
             return hits.OrderBy(h => h.fraction).ToArray();
         }
@@ -339,7 +314,7 @@ namespace UnityEngine
         const float Skin = 0.01f;   // contact offset: boxes this close touch, so a body resting on a floor stays in contact
         readonly bool flat;
         readonly string suffix;
-        Dictionary<(Component, Component), bool> contacts = new Dictionary<(Component, Component), bool>();
+        HashSet<(Component, Component)> contacts = new HashSet<(Component, Component)>();
 
         internal PhysicsWorld(bool flat) { this.flat = flat; suffix = flat ? "2D" : ""; }
         internal void Clear() { contacts.Clear(); }
@@ -347,8 +322,6 @@ namespace UnityEngine
 
         internal void Step(float dt, List<Shape> shapes, List<IBody> bodies)
         {
-            var before = new Dictionary<Component, Vector3>();
-            foreach (IBody b in bodies) before[(Component)b] = b.Velocity;
             int n = Mathf.Max(1, Mathf.CeilToInt(dt / Time.fixedDeltaTime - 0.001f));
             for (int i = 0; i < n; i++)
             {
@@ -356,7 +329,7 @@ namespace UnityEngine
                 PushOut(shapes);
             }
 
-            var now = new Dictionary<(Component, Component), bool>();
+            var now = new HashSet<(Component, Component)>();
             var messages = new List<Action>();
             for (int i = 0; i < shapes.Count; i++)
                 for (int j = i + 1; j < shapes.Count; j++)
@@ -366,18 +339,10 @@ namespace UnityEngine
                     bool trigger = a.trigger || b.trigger;
                     if (!trigger && !Moving(a.body) && !Moving(b.body)) continue;
                     if (flat ? !Overlap(a.bounds, b.bounds) : !Overlap((Collider)a.collider, (Collider)b.collider)) continue;
-                    now[(a.collider, b.collider)] = trigger;
-                    if (contacts.Remove((a.collider, b.collider)) | contacts.Remove((b.collider, a.collider))) continue;
-                    messages.Add(() => { Notify(a, b, trigger, "Enter", before); Notify(b, a, trigger, "Enter", before); });
+                    now.Add((a.collider, b.collider));
+                    if (contacts.Contains((a.collider, b.collider)) || contacts.Contains((b.collider, a.collider))) continue;
+                    messages.Add(() => { Notify(a, b, trigger); Notify(b, a, trigger); });
                 }
-            // Pairs that separated; a collider that was disabled or destroyed gets no exit.
-            var live = shapes.ToDictionary(s => s.collider);
-            foreach (var pair in contacts)
-            {
-                if (!live.TryGetValue(pair.Key.Item1, out Shape a) || !live.TryGetValue(pair.Key.Item2, out Shape b)) continue;
-                bool trigger = pair.Value;
-                messages.Add(() => { Notify(a, b, trigger, "Exit", before); Notify(b, a, trigger, "Exit", before); });
-            }
             contacts = now;
             foreach (Action send in messages) send();
         }
@@ -432,26 +397,12 @@ namespace UnityEngine
         }
 
         // Sends the message to every script of the collider's object, and of its rigidbody's object if that is another one.
-        void Notify(Shape self, Shape other, bool trigger, string phase, Dictionary<Component, Vector3> before)
+        void Notify(Shape self, Shape other, bool trigger)
         {
-            string message = (trigger ? "OnTrigger" : "OnCollision") + phase + suffix;
-            object arg = other.collider;
-            if (!trigger)
-            {
-                Vector3 relative = Velocity(before, other.body) - Velocity(before, self.body);
-                Transform t = (other.body ?? other.collider).transform;
-                if (flat)
-                    arg = new Collision2D { collider = (Collider2D)other.collider, rigidbody = other.body as Rigidbody2D, transform = t, gameObject = t.gameObject, relativeVelocity = relative };
-                else
-                    arg = new Collision { collider = (Collider)other.collider, rigidbody = other.body as Rigidbody, transform = t, gameObject = t.gameObject, relativeVelocity = relative };
-            }
+            string message = (trigger ? "OnTriggerEnter" : "OnCollisionEnter") + suffix;
+            object arg = trigger ? other.collider : new Collision { transform = (other.body ?? other.collider).transform };
             Deliver(self.collider.gameObject, message, arg);
             if (self.body != null && self.body.gameObject != self.collider.gameObject) Deliver(self.body.gameObject, message, arg);
-        }
-
-        static Vector3 Velocity(Dictionary<Component, Vector3> before, Component body)
-        {
-            return body != null && before.TryGetValue(body, out Vector3 v) ? v : Vector3.zero;
         }
 
         static void Deliver(GameObject go, string message, object arg)
@@ -475,10 +426,10 @@ namespace UnityEngine
             return new Bounds(t.TransformPoint(center), new Vector3(Mathf.Abs(s.x), Mathf.Abs(s.y), 0f));
         }
 
-        // Slab test of the line origin + direction * t against the box on the first dims axes: t where it enters, and through which axis.
-        internal static bool Slab(Vector3 origin, Vector3 direction, Bounds b, int dims, out float enter, out int axis)
+        // Slab test of the line origin + direction * t against the box on the first dims axes: t where it enters.
+        internal static bool Slab(Vector3 origin, Vector3 direction, Bounds b, int dims, out float enter)
         {
-            enter = float.NegativeInfinity; axis = 0;
+            enter = float.NegativeInfinity;
             float exit = float.PositiveInfinity;
             for (int k = 0; k < dims; k++)
             {
@@ -489,7 +440,7 @@ namespace UnityEngine
                     continue;
                 }
                 float t1 = (lo - o) / d, t2 = (hi - o) / d;
-                if (Mathf.Min(t1, t2) > enter) { enter = Mathf.Min(t1, t2); axis = k; }
+                enter = Mathf.Max(enter, Mathf.Min(t1, t2));
                 exit = Mathf.Min(exit, Mathf.Max(t1, t2));
             }
             return exit >= Mathf.Max(enter, 0f);
