@@ -7,10 +7,6 @@ using System.Runtime.ExceptionServices;
 
 namespace UnityEngine.Events
 {
-    public delegate void UnityAction();
-
-    public delegate void UnityAction<T0>(T0 arg0);
-
     // One call wired in the prefab/level data: {"target": "@path", "component": "TypeName", "method": "Name", "arg": constant}.
     // arg is the constant as text (a JSON string's value, or a number's/bool's raw text; null when omitted).
     [Serializable]
@@ -170,72 +166,18 @@ namespace UnityEngine.Events
     [Serializable]
     public class UnityEvent : UnityEventBase
     {
-        [NonSerialized]
-        private List<UnityAction> listeners;
-
-        private List<UnityAction> Listeners
-        {
-            get { return listeners ?? (listeners = new List<UnityAction>()); }
-        }
-
-        public void AddListener(UnityAction call)
-        {
-            Listeners.Add(call);
-        }
-
-        public void RemoveListener(UnityAction call)
-        {
-            Listeners.Remove(call);
-        }
-
-        public void RemoveAllListeners()
-        {
-            Listeners.Clear();
-        }
-
         public void Invoke()
         {
             InvokePersistentCalls(false, null);
-            foreach (UnityAction call in Listeners.ToArray())
-            {
-                call();
-            }
         }
     }
 
     [Serializable]
     public class UnityEvent<T0> : UnityEventBase
     {
-        [NonSerialized]
-        private List<UnityAction<T0>> listeners;
-
-        private List<UnityAction<T0>> Listeners
-        {
-            get { return listeners ?? (listeners = new List<UnityAction<T0>>()); }
-        }
-
-        public void AddListener(UnityAction<T0> call)
-        {
-            Listeners.Add(call);
-        }
-
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            Listeners.Remove(call);
-        }
-
-        public void RemoveAllListeners()
-        {
-            Listeners.Clear();
-        }
-
         public void Invoke(T0 arg0)
         {
             InvokePersistentCalls(true, arg0);
-            foreach (UnityAction<T0> call in Listeners.ToArray())
-            {
-                call(arg0);
-            }
         }
     }
 }

@@ -128,7 +128,7 @@ namespace UnityEngine
         public static GameObject Find(string name)
         {
             foreach (GameObject go in Engine.AllObjects())
-                if (go.activeInHierarchy && (go.name == name || (name.Contains("/") && go.transform.Path().EndsWith(name))))
+                if (go.activeInHierarchy && go.name == name)
                     return go;
             return null;
         }
@@ -210,11 +210,6 @@ namespace UnityEngine
             return StartCoroutine((IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? null : new object[] { null }));
         }
         public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-        public void StopCoroutine(string methodName)
-        {
-            foreach (Coroutine c in coroutines) if (c.methodName == methodName) c.done = true;
-        }
-        public void StopAllCoroutines() { foreach (Coroutine c in coroutines) c.done = true; }
     }
 
     // Marks a yield that waits; WaitForSeconds counts scaled time.
@@ -230,7 +225,6 @@ namespace UnityEngine
     {
         readonly MonoBehaviour owner;
         readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
-        internal readonly string methodName;
         internal bool done;
         object waitingOn;
         float wakeTime;
@@ -239,7 +233,6 @@ namespace UnityEngine
         {
             this.owner = owner;
             stack.Push(routine);
-            methodName = routine.GetType().Name.Split('>')[0].TrimStart('<');
         }
 
         // Advances the routine if what it waits on is over; phase tells which point of the frame runs it.

@@ -25,8 +25,6 @@ namespace UnityEngine
     public class Sprite : Object
     {
         public Rect rect = new Rect(0, 0, 100, 100);
-        public float pixelsPerUnit = 100f;
-        public Bounds bounds { get { return new Bounds(Vector3.zero, new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0)); } }
     }
 
     public class Material : Object
@@ -45,7 +43,6 @@ namespace UnityEngine
         }
         public void SetFloat(string propertyName, float value) { floats[propertyName] = value; }
         public void SetFloat(int nameID, float value) { floats["#" + nameID] = value; }
-        public float GetFloat(string propertyName) { return floats.TryGetValue(propertyName, out float v) ? v : 0f; }
         public void SetTexture(int nameID, Texture value) { mainTexture = value; }
         public void SetTextureOffset(string propertyName, Vector2 offset) { floats[propertyName + ".x"] = offset.x; floats[propertyName + ".y"] = offset.y; }
     }
@@ -64,7 +61,6 @@ namespace UnityEngine
             set { own = value; }
         }
         public Material[] materials { get { return new[] { material }; } }
-        public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
     }
     public class SpriteRenderer : Renderer
     {
@@ -72,7 +68,7 @@ namespace UnityEngine
         public Color color = Color.white;
     }
     public class MeshRenderer : Renderer { }
-    public class TrailRenderer : Renderer { public float time = 1f; }
+    public class TrailRenderer : Renderer { }
 
     public class Camera : Behaviour
     {
@@ -106,7 +102,7 @@ namespace UnityEngine
     }
 
     public class RuntimeAnimatorController : Object { }
-    public class AnimationClip : Object { public float length = 1f; }
+    public class AnimationClip : Object { }
 
     public struct Keyframe
     {
@@ -134,15 +130,11 @@ namespace UnityEngine
         public RuntimeAnimatorController runtimeAnimatorController;
         public readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
         public readonly List<string> triggers = new List<string>();
-        public float speed = 1f;
 
         public void SetFloat(string name, float value) { parameters[name] = value; }
         public void SetBool(string name, bool value) { parameters[name] = value; }
         public void SetInteger(string name, int value) { parameters[name] = value; }
         public void SetTrigger(string name) { triggers.Add(name); }
-        public float GetFloat(string name) { return parameters.TryGetValue(name, out object v) ? (float)v : 0f; }
-        public bool GetBool(string name) { return parameters.TryGetValue(name, out object v) && (bool)v; }
-        public void Play(string stateName) { parameters["state"] = stateName; }
     }
 
     public class AudioClip : Object { public float length = 1f; }
@@ -156,10 +148,8 @@ namespace UnityEngine
         public float volume = 1f;
         public float pitch = 1f;
         public bool loop;
-        public bool mute;
-        public bool playOnAwake;
-        public readonly List<string> played = new List<string>(); // what was heard: not while muted or AudioListener.volume is 0
-        bool audible { get { return !mute && AudioListener.volume > 0; } }
+        public readonly List<string> played = new List<string>(); // what was heard: not while AudioListener.volume is 0
+        bool audible { get { return AudioListener.volume > 0; } }
 
         public bool isPlaying { get { return playing && (loop || Time.unscaledTime < endTime); } }
         public void Play()
@@ -170,14 +160,11 @@ namespace UnityEngine
             if (audible) played.Add(clip.name);
         }
         public void Stop() { playing = false; }
-        public void Pause() { playing = false; }
         public void PlayOneShot(AudioClip oneShot) { if (oneShot != null && audible) played.Add(oneShot.name); }
-        public void PlayOneShot(AudioClip oneShot, float volumeScale) { PlayOneShot(oneShot); }
     }
     public class AudioListener : Behaviour
     {
         public static float volume = 1f;
-        public static bool pause;
     }
 
     public class ParticleSystem : Component

@@ -21,13 +21,12 @@ namespace UnityEngine
     public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, WebGLPlayer = 17 }
     public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
 
-    public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
+    public static class SleepTimeout { public const int NeverSleep = -1; }
 
     public struct Touch
     {
         public int fingerId;
         public Vector2 position;
-        public Vector2 deltaPosition;
         public TouchPhase phase;
     }
 
@@ -40,7 +39,6 @@ namespace UnityEngine
         public static float fixedDeltaTime = 0.02f;
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
-        public static float realtimeSinceStartup { get { return unscaledTime; } }
         public static int frameCount { get; private set; }
 
         internal static void Advance(float dt)
@@ -128,16 +126,11 @@ namespace UnityEngine
         public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
         public static string persistentDataPath
         {
-            get
-            {
-                if (dataPath == null) persistentDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "WeBareBearsParty");
-                return dataPath;
-            }
+            get { return dataPath; }
             set { dataPath = value; Directory.CreateDirectory(value); PlayerPrefs.Reload(); }
         }
         public static void LoadLevel(int index) { Engine.LoadLevel(index); }
         public static void OpenURL(string url) { Console.WriteLine("OpenURL " + url); }
-        public static void Quit() { Engine.Quit(); }
     }
 
     // Kept in a JSON file under persistentDataPath, written on every change.
@@ -162,7 +155,6 @@ namespace UnityEngine
         public static bool HasKey(string key) { return Prefs.ContainsKey(key); }
         public static void SetString(string key, string value) { Set(key, value); }
         public static void SetInt(string key, int value) { Set(key, value); }
-        public static void SetFloat(string key, float value) { Set(key, value); }
         public static string GetString(string key, string defaultValue = "")
         {
             return Prefs.TryGetValue(key, out JsonElement v) && v.ValueKind == JsonValueKind.String ? v.GetString() : defaultValue;
@@ -170,10 +162,6 @@ namespace UnityEngine
         public static int GetInt(string key, int defaultValue = 0)
         {
             return Prefs.TryGetValue(key, out JsonElement v) && v.ValueKind == JsonValueKind.Number ? (int)v.GetDouble() : defaultValue;
-        }
-        public static float GetFloat(string key, float defaultValue = 0f)
-        {
-            return Prefs.TryGetValue(key, out JsonElement v) && v.ValueKind == JsonValueKind.Number ? v.GetSingle() : defaultValue;
         }
         static void Set(string key, object value) { Prefs[key] = JsonSerializer.SerializeToElement(value); Save(); }
         public static void Save() { if (prefs != null) File.WriteAllText(FilePath, JsonSerializer.Serialize(prefs)); }
@@ -213,7 +201,6 @@ namespace UnityEngine
         }
         internal static void Clear() { prefabs.Clear(); }
 
-        public static Object Load(string path) { return Load(path, typeof(GameObject)); }
         public static Object Load(string path, Type systemTypeInstance)
         {
             if (systemTypeInstance == typeof(GameObject)) return LoadPrefab(path);
@@ -227,23 +214,18 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Console.Error.WriteLine(message); }
-        public static void LogWarning(object message) { Console.Error.WriteLine("Warning: " + message); }
-        public static void LogError(object message) { Console.Error.WriteLine("Error: " + message); }
-        public static void LogException(Exception exception) { Engine.Report(exception); }
         public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
     }
 
     // Fetches file:// (relative to the player's folder) and http:// addresses when created; done at once.
-    public class WWW : IDisposable
+    public class WWW
     {
-        public string url { get; private set; }
         public string text { get; private set; }
         public string error { get; private set; }
         public bool isDone { get { return true; } }
 
         public WWW(string url)
         {
-            this.url = url;
             try
             {
                 if (url.StartsWith("file://")) text = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, url.Substring(7)));
@@ -251,7 +233,6 @@ namespace UnityEngine
             }
             catch (Exception e) { error = e.GetBaseException().Message; text = ""; }
         }
-        public void Dispose() { }
     }
 
     // A bundle is a JSON file naming its font assets: {"fonts": [{"name": "en_es_pt_fr_it", "atlas": "<texture name>"}]}.
@@ -271,7 +252,6 @@ namespace UnityEngine
             catch (Exception) { return null; }
         }
         public T[] LoadAllAssets<T>() where T : Object { return assets.OfType<T>().ToArray(); }
-        public void Unload(bool unloadAllLoadedObjects) { }
     }
 
     public static class LayerMask
@@ -297,6 +277,5 @@ namespace UnityEngine
     {
         public static Color color { get; set; }
         public static void DrawLine(Vector3 from, Vector3 to) { }
-        public static void DrawIcon(Vector3 center, string name) { }
     }
 }

@@ -97,7 +97,6 @@ namespace UnityEngine
         }
         public Transform FindChild(string path) { return Find(path); }
 
-        internal string Path() { return parentT == null ? name : parentT.Path() + "/" + name; }
     }
 
     // anchoredPosition is the local x/y position; sizes are kept as set.
