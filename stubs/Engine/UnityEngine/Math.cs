@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine math types (Vector2/3/4, Quaternion, Color, Rect, Bounds, Mathf, Random); the engine is not on these machines.
+// Stand-in for Unity's UnityEngine math types (Vector2/3, Quaternion, Color, Rect, Bounds, Mathf, Random); the engine is not on these machines.
 using System;
 using System.Globalization;
 
@@ -209,27 +209,6 @@ namespace UnityEngine
         public override string ToString()
         {
             return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1})", x, y, z);
-        }
-    }
-
-    public struct Vector4
-    {
-        public float x;
-        public float y;
-        public float z;
-        public float w;
-
-        public Vector4(float x, float y, float z, float w)
-        {
-            this.x = x;
-            this.y = y;
-            this.z = z;
-            this.w = w;
-        }
-
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w);
         }
     }
 
