@@ -13,7 +13,6 @@ public class PurikuraTests : GameTest
     public PurikuraTests()
     {
         Engine.Start(5);
-        UnityEngine.Random.InitState(5);
         EventController.Instance.OnUpdateScore += score => lastScore = score;
 
         // the menu button snaps the face into the frame; the first stickers and their target come in

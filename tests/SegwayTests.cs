@@ -36,7 +36,7 @@ public class SegwayTests : GameTest
                 TrackCheckpoint current = CheckpointControl.instance.GetCurrentCheckpoint(Segway.position);
                 TrackCheckpoint next = CheckpointControl.instance.GetNextCheckpoint(current.globalIndex) ?? current;
                 Vector3 to = next.transform.position - Segway.position;
-                float turn = Mathf.Repeat(Mathf.Atan2(to.x, to.z) * Mathf.Rad2Deg - Segway.eulerAngles.y + 180f, 360f) - 180f;
+                float turn = ((Mathf.Atan2(to.x, to.z) * Mathf.Rad2Deg - Segway.eulerAngles.y + 540f) % 360f) - 180f;
                 Input.SetAxis("Horizontal", Mathf.Clamp(turn / 20f, -1f, 1f));
             }
             Vector3 before = Segway.position;

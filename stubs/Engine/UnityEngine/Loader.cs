@@ -84,7 +84,7 @@ namespace UnityEngine
         internal static Type FindType(string name)
         {
             if (types.TryGetValue(name, out Type t)) return t;
-            string[] prefixes = { "", "UnityEngine.", "UnityEngine.UI.", "UnityEngine.EventSystems.", "TMPro.", "HoloDeck.GUI." };
+            string[] prefixes = { "", "UnityEngine.", "UnityEngine.UI.", "TMPro." };
             foreach (Assembly asm in AppDomain.CurrentDomain.GetAssemblies())
             {
                 foreach (string prefix in prefixes)
@@ -168,7 +168,6 @@ namespace UnityEngine
             if (type.IsEnum) return v.ValueKind == JsonValueKind.String ? Enum.Parse(type, v.GetString()) : Enum.ToObject(type, v.GetInt32());
             if (type == typeof(Vector2)) return new Vector2(F(v, 0), F(v, 1));
             if (type == typeof(Vector3)) return new Vector3(F(v, 0), F(v, 1), F(v, 2));
-            if (type == typeof(Vector4)) return new Vector4(F(v, 0), F(v, 1), F(v, 2), F(v, 3));
             if (type == typeof(Quaternion)) return Quaternion.Euler(F(v, 0), F(v, 1), F(v, 2));
             if (type == typeof(Color)) return new Color(F(v, 0), F(v, 1), F(v, 2), v.GetArrayLength() > 3 ? F(v, 3) : 1f);
             if (type == typeof(Rect)) return new Rect(F(v, 0), F(v, 1), F(v, 2), F(v, 3));

@@ -122,7 +122,7 @@ namespace UnityEngine
             get
             {
                 Vector3[] h = HalfAxes();
-                return new Bounds(transform.TransformPoint(LocalCenter), 2f * new Vector3(Radius(h, Vector3.right), Radius(h, Vector3.up), Radius(h, Vector3.forward)));
+                return new Bounds(transform.TransformPoint(LocalCenter), new Vector3(Radius(h, Vector3.right), Radius(h, Vector3.up), Radius(h, Vector3.forward)) * 2f);
             }
         }
         internal Vector3[] HalfAxes()
