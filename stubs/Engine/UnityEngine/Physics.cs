@@ -122,9 +122,10 @@ namespace UnityEngine
             get
             {
                 Vector3[] h = HalfAxes();
-                return new Bounds(transform.TransformPoint(LocalCenter), new Vector3(Radius(h, Vector3.right), Radius(h, Vector3.up), Radius(h, Vector3.forward)) * 2f);
+                return new Bounds(Center, new Vector3(Radius(h, Vector3.right), Radius(h, Vector3.up), Radius(h, Vector3.forward)) * 2f);
             }
         }
+        internal Vector3 Center { get { return transform.TransformPoint(LocalCenter); } }
         internal Vector3[] HalfAxes()
         {
             Vector3 h = Vector3.Scale(LocalSize, transform.lossyScale) * 0.5f;
@@ -389,7 +390,7 @@ namespace UnityEngine
         static bool Overlap(Collider a, Collider b)
         {
             Vector3[] ha = a.HalfAxes(), hb = b.HalfAxes();
-            Vector3 d = b.bounds.center - a.bounds.center;
+            Vector3 d = b.Center - a.Center;
             foreach (Transform t in new[] { a.transform, b.transform })
                 foreach (Vector3 n in new[] { t.right, t.up, t.forward })
                     if (Mathf.Abs(Vector3.Dot(d, n)) > Collider.Radius(ha, n) + Collider.Radius(hb, n) + Skin) return false;
