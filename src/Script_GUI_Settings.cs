@@ -182,7 +182,7 @@ public class Script_GUI_Settings : MonoBehaviour {
 	/// <summary>
 	/// Updates the GUI values on dinamic elements.
 	/// </summary>
-	private void UpdateGUIValues() {
+	public void UpdateGUIValues() {
 		LanguageManager.Instance.ChangeLanguage(LanguageManager.Instance.CurrentlyLoadedCulture);
 
 		if (GameController.Instance.IsMute()) {

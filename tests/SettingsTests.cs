@@ -15,12 +15,13 @@ public class SettingsTests : GameTest
     }
 
     [Fact]
-    public void SoundsOffSurvivesARestart()
+    public void SoundsAndMuteShowOneStateThatSurvivesARestart()
     {
         ToMainMenu();
         Click("Settings");
         Click("Sounds");
         Assert.Contains("Sounds/Value: Off", Screen());
+        Assert.Contains("Mute[on]", Screen());
 
         Restart();
         Click("Settings");
@@ -28,6 +29,9 @@ public class SettingsTests : GameTest
         Assert.Contains("Sounds/Value: Off", Screen());
         Click("Sounds");
         Assert.Contains("Sounds/Value: On", Screen());
+        Click("Mute");
+        Assert.True(GameController.Instance.IsMute());
+        Assert.Contains("Sounds/Value: Off", Screen());
     }
 
     [Fact]

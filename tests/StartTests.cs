@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -33,10 +34,26 @@ public class StartTests : GameTest
         Assert.True(PlayerPrefs.GetInt("MasterServerPort") > 0);
         Assert.False(Find("NoInternetPopup").activeInHierarchy);
 
-        Engine.Start(0);
-        Object.FindObjectOfType<AppInitializer>().url_cn = "file://Resources/missing.json";
-        Run(0.5f);
-        Assert.True(Find("NoInternetPopup").activeInHierarchy);
+        // Offline: the title level's settings address fails, and the level reloaded for a language keeps the first AppInitializer.
+        string levels = Engine.LevelsPath;
+        Engine.LevelsPath = Directory.CreateDirectory(Path.Combine(DataPath, "levels")).FullName;
+        File.WriteAllText(Path.Combine(Engine.LevelsPath, "level0.json"),
+            File.ReadAllText(Path.Combine(levels, "level0.json")).Replace("settings.json", "missing.json"));
+        try
+        {
+            Engine.Start(0);
+            Run(0.5f);
+            Assert.True(Find("NoInternetPopup").activeInHierarchy);
+            Click("Accept");
+            Click("TryAgain");
+            Click("Settings");
+            Click("Language");
+            Click("Spanish");
+            Run(1);
+            Assert.Contains("Back/Label: Atrás", Screen());
+            Assert.False(Find("NoInternetPopup").activeInHierarchy);
+        }
+        finally { Engine.LevelsPath = levels; }
     }
 }
 

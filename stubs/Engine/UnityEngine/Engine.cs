@@ -72,6 +72,7 @@ namespace UnityEngine
                 pendingLevel = -1;
                 foreach (GameObject go in roots.ToList()) if (!go.keepOnLoad) DestroyNow(go);
                 BuildLevel(level);
+                FlushDestroys(); // what the level's Awake destroyed goes before any Start
                 foreach (MonoBehaviour mb in Ordered()) if (Live(mb)) Send(mb, "OnLevelWasLoaded", level);
             }
             Input.EndFrame();
