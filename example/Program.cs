@@ -43,7 +43,7 @@ public static class Program
         while ((line = Console.In.ReadLine()) != null)
         {
             line = line.Trim();
-            if (line.Length == 0 || line.StartsWith("#"))
+            if (line.Length == 0)
             {
                 continue;
             }

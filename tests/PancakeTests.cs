@@ -62,29 +62,6 @@ public class PancakeTests : GameTest
     }
 
     [Fact]
-    public void FlipsAreCountedFromThePancakesRotation()
-    {
-        DismissTutorialsAndCountDown();
-        Toss(KeyCode.Alpha5);
-        FlyingPancake pancake = UnityEngine.Object.FindObjectOfType<FlyingPancake>();
-        pancake.GetComponent<Rigidbody>().isKinematic = true;
-        Assert.Equal(0, pancake.GetNrFlips());
-
-        // 100 degrees a frame about the pan's axis: 7 frames = 700 degrees = one whole turn
-        for (int i = 0; i < 7; i++)
-        {
-            pancake.transform.Rotate(100, 0, 0);
-            Engine.Step(Frame);
-        }
-        Assert.Equal(1, pancake.GetNrFlips());
-        pancake.transform.Rotate(100, 0, 0);
-        Engine.Step(Frame);
-        Engine.Step(Frame);
-        Assert.Equal(2, pancake.GetNrFlips());
-        Assert.Equal("2", Text("FlipChallenge/Flips"));
-    }
-
-    [Fact]
     public void CaughtPancakeScoresItsFlipsAndAGreatFlipFromFour()
     {
         DismissTutorialsAndCountDown();

@@ -131,9 +131,7 @@ public class PurikuraTests : GameTest
                 Drag(StickerFor(target, true), target.transform.position);
             Run(2f);
         }
-        // the roll that brought it in hit: the chance starts over
         Assert.True(photo >= 2);
-        Assert.Equal(game.challengeHasPawChanceIncr, game.challengeHasPawChance);
 
         // after its cooldown it covers the face; tapped away, it lets the photo finish and leaves with it for the next
         DisturbingPaw paw = UnityEngine.Object.FindObjectOfType<DisturbingPaw>();

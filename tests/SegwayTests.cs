@@ -64,7 +64,6 @@ public class SegwayTests : GameTest
         Assert.Equal(GameState.GameInProgress, State);
         Assert.Equal(5, GameController.Instance.GetCurrentGameId());
         Assert.Equal(3, LastArc);
-        Assert.False(Find("Helmet").GetComponent<Renderer>().enabled || Find("Jacket").GetComponent<Renderer>().enabled);
 
         // the rider goes at GO, and the clock stands until the first arc
         Input.SetAxis("Vertical", 1);

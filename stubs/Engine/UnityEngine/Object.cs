@@ -7,7 +7,7 @@ using System.Linq;
 namespace UnityEngine
 {
     [Flags]
-    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 52 }
+    public enum HideFlags { HideInHierarchy = 1, DontSave = 52 }
 
     public class Object
     {
@@ -122,7 +122,6 @@ namespace UnityEngine
         public T GetComponent<T>() { return transform.GetComponent<T>(); }
         public Component GetComponent(Type type) { return transform.GetComponent(type); }
         public T GetComponentInChildren<T>() { return transform.GetComponentInChildren<T>(); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return transform.GetComponentsInChildren<T>(includeInactive); }
         public T[] GetComponents<T>() { return transform.GetComponents<T>(); }
 
         public static GameObject Find(string name)

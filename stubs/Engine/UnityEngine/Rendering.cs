@@ -4,7 +4,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum TransparencySortMode { Default, Perspective, Orthographic }
+    public enum TransparencySortMode { Default, Orthographic }
 
     public class Texture : Object
     {

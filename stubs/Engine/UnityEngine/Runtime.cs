@@ -19,7 +19,7 @@ namespace UnityEngine
     }
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
     public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, WebGLPlayer = 17 }
-    public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
+    public enum ScreenOrientation { Portrait }
 
     public static class SleepTimeout { public const int NeverSleep = -1; }
 
@@ -65,7 +65,6 @@ namespace UnityEngine
         public static Vector3 acceleration { get; set; }
         public static Vector3 mousePosition { get; set; }
         public static int touchCount { get { return touchList.Length; } }
-        public static Touch[] touches { get { return touchList.ToArray(); } }
         public static Touch GetTouch(int index) { return touchList[index]; }
         public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
         public static bool GetMouseButton(int button) { return buttons[button]; }
