@@ -72,7 +72,6 @@ namespace UnityEngine
                 pendingLevel = -1;
                 foreach (GameObject go in roots.ToList()) if (!go.keepOnLoad) DestroyNow(go);
                 BuildLevel(level);
-                FlushDestroys(); // what the level's Awake destroyed goes before any Start
                 foreach (MonoBehaviour mb in Ordered()) if (Live(mb)) Send(mb, "OnLevelWasLoaded", level);
             }
             Input.EndFrame();
@@ -92,6 +91,7 @@ namespace UnityEngine
             string file = Path.Combine(LevelsPath, "level" + level + ".json");
             if (!File.Exists(file)) { Debug.Log("No level " + level + " at " + file); return; }
             foreach (GameObject go in Loader.BuildLevel(File.ReadAllText(file))) Spawn(go);
+            FlushDestroys(); // what the level's Awake destroyed goes before any Start
         }
 
         // Puts a built (asset) tree into the scene and wakes it.
