@@ -15,6 +15,9 @@ public static class AssetBundleManager {
 
 	public static void Unload(string name, bool unloadAllLoadedObjects)
 	{
+		AssetBundle bundle;
+		if (bundles.TryGetValue(name, out bundle))
+			bundle.Unload(unloadAllLoadedObjects);
 		bundles.Remove(name);
 	}
 

@@ -106,7 +106,7 @@ public class GUI_Controller : MonoBehaviour
 		bool tempExists = false;
 		if (evt != null)
 		{
-			if (evt.gameObject.activeSelf == true || 
+			if (evt.gameObject.activeSelf == false || 
 				FindObjectOfType<UnityEngine.EventSystems.StandaloneInputModule>() == null || 
 				FindObjectOfType<UnityEngine.EventSystems.TouchInputModule>() == null)
 			{
@@ -419,7 +419,8 @@ public class GUI_Controller : MonoBehaviour
 		GlitchDebug.Log("/////////////////////////////////////" + " " + gameState, "GUI");
 		
 		currentGUIGroup = GetGUIGroupByGameState((int)gameState);
-		currentGUIGroup.guiLayoutsScreen.gameObject.SetActive(true);
+		if (currentGUIGroup.guiLayoutsScreen!=null)
+			currentGUIGroup.guiLayoutsScreen.gameObject.SetActive(true);
 		
 		float tweenDuration = duration*1/3;
 		float layoutDelay = duration*2/3;
@@ -864,7 +865,7 @@ public class GUI_Controller : MonoBehaviour
 		//search list
 		GUIGroup returnGUI = ListOfGUIGroups.Find(x => (int)x.gameState == gameState);
 		
-		GlitchDebug.Log("GUI_Controller.GetGUIGroupByGameState = " + returnGUI.gameState, "GUI");
+		GlitchDebug.Log("GUI_Controller.GetGUIGroupByGameState = " + (GameState)gameState, "GUI");
 		
 		return returnGUI;
 	}

@@ -27,6 +27,7 @@ public class GUI_Multi_tournament_Score : MonoBehaviour
             players[i].gameObject.SetActive(false);
         }
         PlayAgain.GetComponent<Image>().sprite = enabledButtonSprite;
+        PlayAgain.interactable = true;
         CoinsLabel.gameObject.SetActive(false);
 
         SetGUIText();
@@ -126,6 +127,7 @@ public class GUI_Multi_tournament_Score : MonoBehaviour
 
         if (GameController.Instance.GetCurrentGameMode() == GameMode.MultiDevice && !shouldContinueUpdating)
         {
+            CoinsLabel.text = PlayerController.Instance.currentPlayer.currentCoins.ToString();
             PlayerController.Instance.AddCoinsToUser();
             PlayerController.Instance.SaveUserDataToDevice();
         }

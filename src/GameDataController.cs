@@ -280,7 +280,7 @@ public class GameDataController : MonoBehaviour {
 			    GlitchDebug.Log("Bundle loaded !","warning");
 			    fonts = fontBundle.LoadAllAssets<TextMeshProFont>();
 
-				if(fonts != null){
+				if(fonts != null && fonts.Length > 0){
 			    	GlitchDebug.Log("Fonts loaded from file!","warning");
 				}
 				else{

@@ -104,6 +104,7 @@ public class JudoMatchSettings : MonoBehaviour {
         for ( var i = 0; i < newChallengeGroup.challenges.Count; i++ ) {
             if ( newChallengeGroup.challenges[ i ] == null ) {
                 Debug.Log( "Found a missing challenge in group " + debugString + " (" + i + ")" );
+                continue;
             }
             newChallengeGroup.challenges[ i ].Show( flip, mirror );
         }

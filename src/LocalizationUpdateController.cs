@@ -12,6 +12,7 @@ public static class LocalizationUpdateController {
 			return;
 		}
 		WWW www = new WWW(AppInitializer.LocalizationURL + culture.languageCode + ".json");
+		while (!www.isDone) { }
 		Dictionary<string, object> result = string.IsNullOrEmpty(www.error) ? Json.Deserialize(www.text) as Dictionary<string, object> : null;
 		if (result == null)
 		{

@@ -38,7 +38,8 @@ public class MiniGameAudioControl : MonoBehaviour {
 				audioSourceDict.Add(clip.groupIdx, expSrc);
 			}
 
-			audioGroupsIdxs.Add(clip.name, clip.groupIdx);
+			if(!audioGroupsIdxs.ContainsKey(clip.name))
+				audioGroupsIdxs.Add(clip.name, clip.groupIdx);
 		}
 
 		// specific voice source

@@ -77,7 +77,7 @@ public class MultiDeviceJoinGame : MonoBehaviour
         if (!JoinButton.interactable && MultiplayerConnector.Instance.joinFailed)
         {
             JoinButton.interactable = true;
-            ButtonJoinText.text = SmartLocalization.LanguageManager.Instance.GetTextValue("MD_JoinGameState.Label.Join");
+            ButtonJoinText.text = SmartLocalization.LanguageManager.Instance.GetTextValue("MD_JoinGameState.Button.Join");
             MultiplayerConnector.Instance.joinFailed = false;
         }
     }

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
+using System.Globalization;
 using SmartLocalization;
 
 public class MultiplayerConnector : MonoBehaviour {
@@ -320,13 +321,13 @@ public class MultiplayerConnector : MonoBehaviour {
 
     public static string VectorToString(Vector3 vector)
     {
-        return vector.x + "," + vector.y + "," + vector.z;
+        return vector.x.ToString(CultureInfo.InvariantCulture) + "," + vector.y.ToString(CultureInfo.InvariantCulture) + "," + vector.z.ToString(CultureInfo.InvariantCulture);
     }
 
     public static Vector3 StringToVector(string vector)
     {
         string[] arr = vector.Split(char.Parse(","));
-        return new Vector3(float.Parse(arr[0]), float.Parse(arr[1]), float.Parse(arr[2]));
+        return new Vector3(float.Parse(arr[0], CultureInfo.InvariantCulture), float.Parse(arr[1], CultureInfo.InvariantCulture), float.Parse(arr[2], CultureInfo.InvariantCulture));
     }
 
     // the game list goes with the start: a new tournament (Play again) has a new one

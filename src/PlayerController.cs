@@ -174,7 +174,7 @@ public class PlayerController : MonoBehaviour
 
     public Guid GeneratePlayerGuid ()
     {
-        return new Guid();
+        return Guid.NewGuid();
     }
 
     public void ResetSG_CurrentPlayer ()

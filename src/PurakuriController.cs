@@ -519,7 +519,7 @@ public class PurakuriController : MiniGameControl
 				{
 					Destroy(target.gameObject);
 				}
-			},delay);
+			},0.5f+delay);
 
 			delay+=0.01f;
 		}

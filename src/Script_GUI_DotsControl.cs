@@ -16,7 +16,10 @@ public class Script_GUI_DotsControl : MonoBehaviour
     void OnEnable()
     {
         if (GameController.Instance.GetCurrentGameMode() == GameMode.SingleGame)
+        {
             gameObject.SetActive(false);
+            return;
+        }
 
         if (GameController.Instance.currentGameState == GameState.State_GameIntro || GameController.Instance.currentGameState == GameState.State_GamePause)
         {

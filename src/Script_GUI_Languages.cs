@@ -49,6 +49,7 @@ public class Script_GUI_Languages : MonoBehaviour
             if (item.GetComponent<LanguageButton>().languageCode == currentLanguage.languageCode)
             {
                 item.isOn = true;
+                lastToggle = item;
             }
             else
             {
@@ -71,6 +72,7 @@ public class Script_GUI_Languages : MonoBehaviour
             //Refrash Gamedata
             GameDataController.Instance.UpdateGameLocalizedVariables();
             GUI_Controller.Instance.UpdateSystemButtonsLocalization();
+            currentLanguage = GameDataController.Instance.GetCurrentLanguage();
             SetGUIData();
 
             bool hasFoundToggle = false;

@@ -36,6 +36,7 @@ public class Script_GUI_MaiMenuWebGL : MonoBehaviour
             PlayAllWebGL.text = SmartLocalization.LanguageManager.Instance.GetTextValue("MainMenuState.Button.PlayAll");
             // logo based on language
             languageCode = SmartLocalization.LanguageManager.Instance.CurrentlyLoadedCulture.languageCode;
+            imgLogo.sprite = Resources.Load<Sprite>("WBB_FFA_Logo_2004x586_en");
             if (languageCode.ToLower().Substring(0, 2) == "es")
             {
                 imgLogo.sprite = Resources.Load<Sprite>("WBB_FFA_Logo_2004x586_es");

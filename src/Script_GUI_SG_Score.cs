@@ -409,6 +409,10 @@ public class Script_GUI_SG_Score : MonoBehaviour {
 		HOTween.Kill(CoinsIcon);
 		HOTween.Kill(MessageReward);
 		HOTween.Kill(MessageReward_webgl);
+		HOTween.Kill(this);
+		HOTween.Kill(PointsLabel.rectTransform);
+		HOTween.Kill(BonusLabel.rectTransform);
+		scorePlus = 0;
 
 		PointsValue.text = GameController.Instance.GetEndedGameScore().ToString();
 		PointsValue.enableAutoSizing =  BonusValue.enableAutoSizing =  true;

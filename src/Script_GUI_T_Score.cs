@@ -242,6 +242,10 @@ public class Script_GUI_T_Score : MonoBehaviour
 				HOTween.Kill (CoinsIcon);
 				HOTween.Kill (MessageReward);
 				HOTween.Kill (MessageReward_webgl);
+				HOTween.Kill (this);
+				HOTween.Kill (PointsLabel.rectTransform);
+				HOTween.Kill (BonusLabel.rectTransform);
+				scorePlus = 0;
 				PointsValue.text = GameController.Instance.GetEndedGameScore ().ToString ();
 				BonusValue.enableAutoSizing = PointsValue.enableAutoSizing = true;
 				BonusValue.fontSize = PointsValue.fontSize = initFontSize;

@@ -78,6 +78,7 @@ public class SegwayPlayerController : MonoBehaviour {
 	void Awake () {
 		audioCtrl = Camera.main.GetComponent<MiniGameAudioControl>();
 		rigidbodyref = ballRoller.GetComponent<Rigidbody>();
+		lastBallRollerPos = ballRoller.position;
 	}
 
 	void Start() {

@@ -44,6 +44,7 @@ public class SingleGameTests : GameTest
         Assert.StartsWith("Tilt to move the pan", Line("Card/Introduction"));
         Assert.Equal("0", Line("Card/HighscoreValue"));
         Assert.False(Find("Dots").activeSelf);
+        Assert.False(Find("Dot1").activeSelf);
 
         int started = 0;
         EventController.Instance.OnMiniGameStarted += () => started++;
@@ -89,6 +90,18 @@ public class SingleGameTests : GameTest
         Click("Yes");
         Assert.Equal(GameState.State_OnlineMenu, State);
         Assert.Equal(1, Application.loadedLevel);
+
+        // left while the points still count up, the score screen keeps the score it was reset to
+        Click("Pancake");
+        Click("Start");
+        DismissTutorials();
+        Run(3);
+        Object.FindObjectOfType<MiniGameControl>().GoToResultsScreen(100, 0);
+        Run(1.3f);
+        Assert.True(Program.Click("PlayAgain"));
+        Run(0.5f);
+        Assert.False(Find("SG_Score").activeSelf);
+        Assert.Equal("100", Find("SG_Score").GetComponent<Script_GUI_SG_Score>().PointsValue.text);
     }
 
     [Fact]

@@ -34,16 +34,19 @@ public class StartTests : GameTest
         Assert.True(PlayerPrefs.GetInt("MasterServerPort") > 0);
         Assert.False(Find("NoInternetPopup").activeInHierarchy);
 
-        // Offline: the title level's settings address fails, and the level reloaded for a language keeps the first AppInitializer.
+        // Offline: the title level (whose scene has its own event system) fails to fetch its settings, and the level reloaded for a language keeps the first AppInitializer.
         string levels = Engine.LevelsPath;
         Engine.LevelsPath = Directory.CreateDirectory(Path.Combine(DataPath, "levels")).FullName;
         File.WriteAllText(Path.Combine(Engine.LevelsPath, "level0.json"),
-            File.ReadAllText(Path.Combine(levels, "level0.json")).Replace("settings.json", "missing.json"));
+            File.ReadAllText(Path.Combine(levels, "level0.json")).Replace("settings.json", "missing.json").Replace("\"objects\": [",
+                "\"objects\": [{\"name\": \"EventSystem\", \"components\": [{\"type\": \"UnityEngine.EventSystems.EventSystem\"}, " +
+                "{\"type\": \"UnityEngine.EventSystems.StandaloneInputModule\"}, {\"type\": \"UnityEngine.EventSystems.TouchInputModule\"}]},"));
         try
         {
             Engine.Start(0);
             Run(0.5f);
             Assert.True(Find("NoInternetPopup").activeInHierarchy);
+            Assert.Single(Object.FindObjectsOfType<UnityEngine.EventSystems.EventSystem>());
             Click("Accept");
             Click("TryAgain");
             Click("Settings");

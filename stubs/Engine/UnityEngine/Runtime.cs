@@ -251,6 +251,12 @@ namespace UnityEngine
             catch (Exception) { return null; }
         }
         public T[] LoadAllAssets<T>() where T : Object { return assets.OfType<T>().ToArray(); }
+        // Frees the bundle: nothing more loads from it, and what was loaded from it goes too when unloadAllLoadedObjects.
+        public void Unload(bool unloadAllLoadedObjects)
+        {
+            if (unloadAllLoadedObjects) foreach (Object asset in assets) Destroy(asset);
+            assets.Clear();
+        }
     }
 
     public static class LayerMask
