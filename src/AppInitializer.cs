@@ -89,7 +89,7 @@ public class AppInitializer : MonoBehaviour
 		if (string.IsNullOrEmpty(www.error))
 		{
 			ParseJSON(www);
-			LocalizationUpdateController.TryUpdateLanguage(GameDataController.Instance.GetCurrentLanguage());
+			yield return StartCoroutine(LocalizationUpdateController.TryUpdateLanguage(GameDataController.Instance.GetCurrentLanguage()));
 			GameDataController.Instance.UpdateGameLocalizedVariables();
 			GUI_Controller.Instance.UpdateSystemButtonsLocalization();
 			GameController.Instance.RefreshGUILayout();

@@ -440,7 +440,7 @@ public class GameDataController : MonoBehaviour {
                 LanguageManager.Instance.ChangeLanguage(item);
                 LanguageManager.SetDontDestroyOnLoad();
 
-                LocalizationUpdateController.TryUpdateLanguage(item);
+                Instance.StartCoroutine(LocalizationUpdateController.TryUpdateLanguage(item));
 
                 //Save the current cached version of the culture info so we can be sure to restart local information when a user quits the app and comes back in at a later point
                 currentLanguage = item;

@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using MiniJSON;
 using SmartLocalization;
@@ -5,19 +6,19 @@ using UnityEngine;
 
 // Updates the chosen language's texts from AppInitializer.LocalizationURL (<url><languageCode>.json: {"key": "text", ...}).
 public static class LocalizationUpdateController {
-	public static void TryUpdateLanguage(SmartCultureInfo culture)
+	public static IEnumerator TryUpdateLanguage(SmartCultureInfo culture)
 	{
 		if (culture == null || string.IsNullOrEmpty(AppInitializer.LocalizationURL))
 		{
-			return;
+			yield break;
 		}
 		WWW www = new WWW(AppInitializer.LocalizationURL + culture.languageCode + ".json");
-		while (!www.isDone) { }
+		yield return www;
 		Dictionary<string, object> result = string.IsNullOrEmpty(www.error) ? Json.Deserialize(www.text) as Dictionary<string, object> : null;
 		if (result == null)
 		{
 			GlitchDebug.Log("No localization update for " + culture.languageCode + " from " + AppInitializer.LocalizationURL, "info");
-			return;
+			yield break;
 		}
 		Dictionary<string, string> texts = new Dictionary<string, string>();
 		foreach (KeyValuePair<string, object> pair in result)
