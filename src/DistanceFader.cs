@@ -41,10 +41,10 @@ public class DistanceFader : MonoBehaviour {
 
     private void SetAlpha()
     {
-        float distanceToCamera = (Camera.main.transform.position - transform.position).sqrMagnitude;
-        if (Mathf.Abs(distanceToCamera - distanceToCameraSquared) > 0.1f)
+        float sqrDistanceToCamera = (Camera.main.transform.position - transform.position).sqrMagnitude;
+        if (Mathf.Abs(sqrDistanceToCamera - distanceToCameraSquared) > 0.1f)
         {
-            distanceToCameraSquared = distanceToCamera;
+            distanceToCameraSquared = sqrDistanceToCamera;
             if (distanceToCameraSquared > cutoffDistance * cutoffDistance)
             {
                 //Totally obscure!

@@ -7,8 +7,8 @@ public class EventController : MonoBehaviour {
         get {
             if (_instance == null) {
                 GlitchDebug.Log("************************** This is the first time EventController is instantiated **************************", "GUI");
-                GameObject timerOverlay = Instantiate(Resources.Load("_EventController", typeof(GameObject))) as GameObject;
-                _instance = timerOverlay.GetComponent<EventController>();
+                GameObject eventControllerObject = Instantiate(Resources.Load("_EventController", typeof(GameObject))) as GameObject;
+                _instance = eventControllerObject.GetComponent<EventController>();
             }
             return _instance;
         }

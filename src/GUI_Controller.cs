@@ -102,19 +102,19 @@ public class GUI_Controller : MonoBehaviour
 
 	void Resolve_EventSystemComponent()
 	{
-		UnityEngine.EventSystems.EventSystem evt = (UnityEngine.EventSystems.EventSystem)FindObjectOfType<UnityEngine.EventSystems.EventSystem>();
-		bool tempExists = false;
+		UnityEngine.EventSystems.EventSystem evt = FindObjectOfType<UnityEngine.EventSystems.EventSystem>();
+		bool existingIncomplete = false;
 		if (evt != null)
 		{
 			if (evt.gameObject.activeSelf == false || 
 				FindObjectOfType<UnityEngine.EventSystems.StandaloneInputModule>() == null || 
 				FindObjectOfType<UnityEngine.EventSystems.TouchInputModule>() == null)
 			{
-				tempExists = true;
+				existingIncomplete = true;
 			}
 		}
 
-		if (evt == null || tempExists == true)
+		if (evt == null || existingIncomplete == true)
 		{ //if no eventsystem in scene
 			eventSystem = new GameObject();
 			eventSystem.name = "_EventSystem";

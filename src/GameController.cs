@@ -504,9 +504,9 @@ public class GameController : MonoBehaviour
 		if (currentGameMode == GameMode.SingleDevice || currentGameMode == GameMode.MultiDevice)
 		{
 			MultiplayerConnector connector = MultiplayerConnector.Instance;
-			int players = currentGameMode == GameMode.SingleDevice ? PlayerController.Instance.ListOfPlayers.Count : MAX_PLAYERS;
-			if (connector.playerFinished == null || connector.playerFinished.Length != players)
-				connector.playerFinished = new bool[players];
+			int playerCount = currentGameMode == GameMode.SingleDevice ? PlayerController.Instance.ListOfPlayers.Count : MAX_PLAYERS;
+			if (connector.playerFinished == null || connector.playerFinished.Length != playerCount)
+				connector.playerFinished = new bool[playerCount];
 			if (connector.playerIsReady == null)
 				connector.playerIsReady = new bool[MAX_PLAYERS];
 			connector.ResetFinished();

@@ -47,10 +47,10 @@ public class ItemScript : MonoBehaviour {
     }
 
     //Set the item as bought
-    public void SetStateItemBought(bool boolValue)
+    public void SetStateItemBought(bool bought)
     {
-        ItemPriceGroup.transform.gameObject.SetActive(!boolValue);
-        SpriteItemBought.transform.gameObject.SetActive(boolValue);
+        ItemPriceGroup.transform.gameObject.SetActive(!bought);
+        SpriteItemBought.transform.gameObject.SetActive(bought);
     }
 
     public void Refresh()

@@ -131,14 +131,14 @@ public class MiniGameAudioControl : MonoBehaviour {
 	public void GamePaused(bool paused) {
 		this.paused = paused;
 		foreach (KeyValuePair<int, AudioSourceExt> pair in this.audioSourceDict) {
-			AudioSourceExt clip = pair.Value;
+			AudioSourceExt audioSource = pair.Value;
 					
 			if (paused) {
-				if(clip.source.isPlaying)
-					StartCoroutine(this.PauseFadeOut(clip));	
+				if(audioSource.source.isPlaying)
+					StartCoroutine(this.PauseFadeOut(audioSource));	
 			} else {
-				if(clip.source.isPlaying)
-					StartCoroutine(this.PauseFadeIn(clip));	
+				if(audioSource.source.isPlaying)
+					StartCoroutine(this.PauseFadeIn(audioSource));	
 			}
 		}
 	}

@@ -318,9 +318,9 @@ public class PancakeControl : MiniGameControl {
             newFlameOffset = 1.3f;
         }
 
-        Vector3 newFwireFlameOffset = flameNeutralPosOffset;
-        newFwireFlameOffset.y += newFlameOffset;
-        flameSystem.transform.localPosition = newFwireFlameOffset;
+        Vector3 flamePosition = flameNeutralPosOffset;
+        flamePosition.y += newFlameOffset;
+        flameSystem.transform.localPosition = flamePosition;
 
         //Bob when the position changes
         if (Mathf.Abs(panTrans.position.x - lastPositionX) < 0.01f) {
@@ -378,25 +378,25 @@ public class PancakeControl : MiniGameControl {
     void CheckAngleSpeedForLaunch() {
         if (hasPancake == false) return;
         
-        float anger = (lastSoftenedAngle - softenedAngle);
-        float deltaAngleSpeed = anger - lastFrameAngleSpeed;
+        float frameAngleSpeed = (lastSoftenedAngle - softenedAngle);
+        float deltaAngleSpeed = frameAngleSpeed - lastFrameAngleSpeed;
         float rotateTimer = 0f;
-        if (anger > 0) {
-            if (anger > frameAngleSpeedPeak) {
-                frameAngleSpeedPeak = anger;
+        if (frameAngleSpeed > 0) {
+            if (frameAngleSpeed > frameAngleSpeedPeak) {
+                frameAngleSpeedPeak = frameAngleSpeed;
             }
-            if (deltaAngleSpeed > 0 || anger > frameAngleSpeedPeak * 0.66f) {
+            if (deltaAngleSpeed > 0 || frameAngleSpeed > frameAngleSpeedPeak * 0.66f) {
                 rotateTimer += Time.deltaTime;
             }
             else {
-                if (anger > minFrameAngleHeight && PancakeInPanTimer > 0.3f) {
+                if (frameAngleSpeed > minFrameAngleHeight && PancakeInPanTimer > 0.3f) {
                     LaunchPancake(frameAngleSpeedPeak * forceMultiplier + forceMinimumAdd);
                 }
                 frameAngleSpeedPeak = 0;
                 rotateTimer = 0;
             }
         }
-        lastFrameAngleSpeed = anger;
+        lastFrameAngleSpeed = frameAngleSpeed;
     }
     void LaunchPancake(float launchSpeed) {
         if(camTweener != null) camTweener.Kill();
@@ -408,12 +408,12 @@ public class PancakeControl : MiniGameControl {
         currFlyingPancake = ((Transform)Instantiate(flyingPancakePrefab, launchPos, flyingPancakePrefab.rotation)).GetComponentInChildren<FlyingPancake>();        
         
         Vector3 forceToApply = Vector3.up * launchSpeed * launchForceStaticMultiplier;
-        float achtenanger = RandomExtension.sign()*UnityEngine.Random.Range(minRandomLaunchForceX, maxRandomLaunchForceX);
-        forceToApply.x = achtenanger*(launchSpeed * launchXForceMultiplierPerWave.Evaluate(challengeID) * launchXForceMultiplierPerWaveScale);
+        float randomXForce = RandomExtension.sign()*UnityEngine.Random.Range(minRandomLaunchForceX, maxRandomLaunchForceX);
+        forceToApply.x = randomXForce*(launchSpeed * launchXForceMultiplierPerWave.Evaluate(challengeID) * launchXForceMultiplierPerWaveScale);
         currFlyingPancake.Init(maxPos*0.90f, windCtrl);
         currFlyingPancake.GetComponent<Rigidbody>().AddForce(forceToApply, ForceMode.Impulse);
-        float anger = (Mathf.Pow(launchSpeed, 2) / 10);
-        currFlyingPancake.GetComponent<Rigidbody>().AddTorque(Vector3.right * anger* launchTorqueStaticMultiplier, ForceMode.Impulse);
+        float torque = (Mathf.Pow(launchSpeed, 2) / 10);
+        currFlyingPancake.GetComponent<Rigidbody>().AddTorque(Vector3.right * torque* launchTorqueStaticMultiplier, ForceMode.Impulse);
         hasPancake = false;
         inThePanTimer = 0;
         guiCtrl.SpawnFlashingMessage(false, string.Empty);

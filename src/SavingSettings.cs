@@ -29,10 +29,10 @@ public class SavingSettings
 		{
 			try
 			{
-				string @string = PlayerPrefs.GetString("LanguageSettings");
-				if (@string != string.Empty)
+				string languageCode = PlayerPrefs.GetString("LanguageSettings");
+				if (languageCode != string.Empty)
 				{
-					GameDataController.SetCurrentLanguage(@string);
+					GameDataController.SetCurrentLanguage(languageCode);
 				}
 			}
 			catch (Exception ex)
@@ -48,15 +48,15 @@ public class SavingSettings
 		{
 			try
 			{
-				int @int = PlayerPrefs.GetInt("MuteSettings");
-				if (@int == 1)
+				int muteSetting = PlayerPrefs.GetInt("MuteSettings");
+				if (muteSetting == 1)
 				{
 					GameController.Instance.MuteSound();
 				}
 			}
-			catch (Exception ex2)
+			catch (Exception ex)
 			{
-				GlitchDebug.Log("FAILED TO LOAD MUTE SETTINGS! - " + ex2.Message, "error");
+				GlitchDebug.Log("FAILED TO LOAD MUTE SETTINGS! - " + ex.Message, "error");
 			}
 		}
 		else

@@ -31,14 +31,14 @@ public class Script_GUI_ShopGroups : MonoBehaviour {
 	/// <summary>
 	/// The list of game names.
 	/// </summary>
-	private List<GameObject> ListOfGameNames = new List<GameObject>();
+	private List<GameObject> ListOfShopGroups = new List<GameObject>();
 
 	/// <summary>
 	/// Raises the enable event.
 	/// </summary>
 	/// Always update the gui data before initialize shop groups.
 	void OnEnable() {
-		ListOfGameNames.Clear();
+		ListOfShopGroups.Clear();
 		SetGUIData();
 		InitializeShopGroups();
 	}
@@ -48,7 +48,7 @@ public class Script_GUI_ShopGroups : MonoBehaviour {
 	/// </summary>
 	void OnDisable() {
 		// Destroy all game items to disable the scroll wheel from the content
-		ListOfGameNames.ForEach(g => Destroy(g));
+		ListOfShopGroups.ForEach(g => Destroy(g));
 	}
 
 	/// <summary>
@@ -74,8 +74,8 @@ public class Script_GUI_ShopGroups : MonoBehaviour {
 		int countItem = 0;
 
 		foreach (GameData game in GameDataController.Instance.GetListOfGames()) {
-			GameObject gObj = (GameObject)Instantiate(groupItemsPrefab);
-			ListOfGameNames.Add(gObj);
+			GameObject gObj = Instantiate(groupItemsPrefab);
+			ListOfShopGroups.Add(gObj);
 			gObj.name = "Group" + "_" + countItem + "_" + game.gameName;
 			gObj.transform.SetParent(ShopGroupsContainer);
 			gObj.transform.localScale = new Vector3(1f, 1f, 1f);
@@ -114,8 +114,8 @@ public class Script_GUI_ShopGroups : MonoBehaviour {
 	private int FindCountGroupAvailableItems(int gameId) {
 		int total = 0;
 
-		foreach (ItemData itemPurchased in GameDataController.Instance.GetListOfItems()) {
-			if (itemPurchased.itemGameId == gameId) {
+		foreach (ItemData item in GameDataController.Instance.GetListOfItems()) {
+			if (item.itemGameId == gameId) {
 				total++;
 			}
 		}

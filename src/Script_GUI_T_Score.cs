@@ -89,10 +89,10 @@ public class Script_GUI_T_Score : MonoBehaviour
 		{
 				float duration = .7f;
 				HOTween.To (BonusLabel, duration, new TweenParms ().Prop ("color", BonusLabel.color.SetA (1f)));
-				Sequence seq1 = new Sequence (new SequenceParms ());
-				seq1.Append (HOTween.From (BonusLabel.rectTransform, duration, new TweenParms ().Prop ("anchoredPosition", startPosition )));
-				seq1.Append (HOTween.To (BonusValue, .25f, new TweenParms ().Prop ("color", BonusValue.color.SetA (1f)).OnComplete (RestoreFontSize, BonusValue, 3)));
-				seq1.Play ();	
+				Sequence bonusSequence = new Sequence (new SequenceParms ());
+				bonusSequence.Append (HOTween.From (BonusLabel.rectTransform, duration, new TweenParms ().Prop ("anchoredPosition", startPosition )));
+				bonusSequence.Append (HOTween.To (BonusValue, .25f, new TweenParms ().Prop ("color", BonusValue.color.SetA (1f)).OnComplete (RestoreFontSize, BonusValue, 3)));
+				bonusSequence.Play ();	
 
 		}
 

@@ -282,8 +282,8 @@ public class SegwayPlayerController : MonoBehaviour {
 	public float shakeFactorX = 1f;
 	public float shakeFactorY = 1f;
 	void AdjustDriveSpeed() {
-		var backLayerMask = LayerMask.NameToLayer("segwayFloor");
-		var layerMask = 1 << backLayerMask;
+		var floorLayer = LayerMask.NameToLayer("segwayFloor");
+		var layerMask = 1 << floorLayer;
 		RaycastHit hit;
 
 		// Return if there's no bg floor
@@ -360,10 +360,9 @@ public class SegwayPlayerController : MonoBehaviour {
 		this.motorOn = on;
 	}
 	public void BounceBack() {
-		var order = lastVelocity;
 		var ballrig = ballRoller.GetComponent<Rigidbody>();
 		if(ballrig != null)
-			ballrig.AddForce( -order * bouncePower, ForceMode.Impulse );
+			ballrig.AddForce( -lastVelocity * bouncePower, ForceMode.Impulse );
 		
 		drivespeed = slowedDrivespeed;
 		Debug.Log(lastVelocity.magnitude);

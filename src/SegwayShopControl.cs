@@ -14,10 +14,10 @@ public class SegwayShopControl : MonoBehaviour {
 	void Awake () {
         List<ItemData> listOfItems = GameDataController.Instance.GetListOfItems();
         foreach (ItemPurchased item in User.ListOfItemsPurchased) {
-            ItemData id = listOfItems.Find(x => x.itemId == item.ItemId);
-            if (GameController.Instance.GetCurrentGameId() != id.itemGameId) continue;
+            ItemData itemData = listOfItems.Find(x => x.itemId == item.ItemId);
+            if (GameController.Instance.GetCurrentGameId() != itemData.itemGameId) continue;
 
-            ReplaceGameElements(id);
+            ReplaceGameElements(itemData);
             
         }
 	}
