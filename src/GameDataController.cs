@@ -70,12 +70,12 @@ public class GameDataController : MonoBehaviour {
                 Destroy(this.gameObject);
             }
         }
-        currentListOfGames = new List<GameData>(new List<GameData>
+        currentListOfGames = new List<GameData>
         {
             ListOfGames[1],
             ListOfGames[3],
             ListOfGames[5]
-        });
+        };
 		InitializeLocalization();
     }
 	void Start(){
@@ -117,13 +117,11 @@ public class GameDataController : MonoBehaviour {
 
     public Sprite GetPlayerIcon(int iconId)
     {
-        var playerIcon = ListOfPlayerSprites[iconId];
-        return playerIcon;
+        return ListOfPlayerSprites[iconId];
     }
     public int GetGameIdByLevelId(int levelId)
     {
-        var gameId = ListOfGames.Find(x => x.LevelId == levelId).gameId;
-        return gameId;
+        return ListOfGames.Find(x => x.LevelId == levelId).gameId;
     }
 
     #endregion
@@ -252,7 +250,6 @@ public class GameDataController : MonoBehaviour {
 	
 	public IEnumerator UpdateFontAssets(AssetBundle fontBundle = null)
 	{
-        var assetsDone = true;
         while (RefreshingStyles)
         {
             yield return new WaitForSeconds(1);
@@ -351,7 +348,7 @@ public class GameDataController : MonoBehaviour {
 							GlitchDebug.Log("Setting: " + enFont.name,"warning");
 
 							langList.Atlas = enFont;
-							fontsUpdated |= assetsDone;
+							fontsUpdated = true;
 						}
 					}
 					else if (langList.LanguageCodes.Any(item => item.Equals(ru_FontName.Substring (0, 2)))) {
@@ -360,7 +357,7 @@ public class GameDataController : MonoBehaviour {
 							GlitchDebug.Log("Setting: " + ruFont.name,"warning");
 
 							langList.Atlas = ruFont;
-							fontsUpdated |= assetsDone;
+							fontsUpdated = true;
 						}
 					}
 					else if (langList.LanguageCodes.Any(item => item.Equals(ko_FontName.Substring (0, 2)))) {
@@ -369,7 +366,7 @@ public class GameDataController : MonoBehaviour {
 							GlitchDebug.Log("Setting: " + koFont.name,"warning");
 
 							langList.Atlas = koFont;
-							fontsUpdated |= assetsDone;
+							fontsUpdated = true;
 						}
 					}
 					else if (langList.LanguageCodes.Any(item => item.Equals(ja_FontName.Substring (0, 2)))) {
@@ -378,7 +375,7 @@ public class GameDataController : MonoBehaviour {
 							GlitchDebug.Log("Setting: " + jaFont.name,"warning");
 
 							langList.Atlas = jaFont;
-							fontsUpdated |= assetsDone;
+							fontsUpdated = true;
 						}
 					}
 					else if (langList.LanguageCodes.Any(item => item.Equals(zh_FontName.Substring (0, 2)))) {
@@ -386,7 +383,7 @@ public class GameDataController : MonoBehaviour {
 							yield return new WaitForEndOfFrame ();
 							GlitchDebug.Log("Setting: " + zhFont.name,"warning");
 							langList.Atlas = zhFont;
-							fontsUpdated |= assetsDone;
+							fontsUpdated = true;
 						}
 					}
 				}

@@ -23,9 +23,8 @@ public class JudoShopControl : MonoBehaviour
         List<ItemData> itemsInShop = GameDataController.Instance.GetListOfItems();
      
         //By this point these objects should contain only items bought by user.
-        foreach (ItemPurchased i in User.ListOfItemsPurchased)
+        foreach (ItemPurchased item in User.ListOfItemsPurchased)
         {
-            ItemPurchased item = i;
             ItemData itemData = itemsInShop.Find(x => x.itemId == item.ItemId);
             if (GameController.Instance.GetCurrentGameId() != itemData.itemGameId)
                 continue;

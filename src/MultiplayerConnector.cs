@@ -326,7 +326,7 @@ public class MultiplayerConnector : MonoBehaviour {
 
     public static Vector3 StringToVector(string vector)
     {
-        string[] arr = vector.Split(char.Parse(","));
+        string[] arr = vector.Split(',');
         return new Vector3(float.Parse(arr[0], CultureInfo.InvariantCulture), float.Parse(arr[1], CultureInfo.InvariantCulture), float.Parse(arr[2], CultureInfo.InvariantCulture));
     }
 
@@ -343,7 +343,7 @@ public class MultiplayerConnector : MonoBehaviour {
     void ReceiveStartGame(int game)
     {
         ResetReady();
-        GameController.Instance.SetNextGameTournament(3);
+        GameController.Instance.SetNextGameTournament((int)GameMode.MultiDevice);
     }
 
     public void ForceDisconnect()

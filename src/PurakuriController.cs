@@ -602,7 +602,7 @@ public class PurakuriController : MiniGameControl
 		Timer.DelayedExecute(()=>
 		{
 			CreateDropTargets();
-		},(float)delayMultiplicator*0.08f+0.01f+dropStickerDelay);
+		},delayMultiplicator*0.08f+0.01f+dropStickerDelay);
 
 		if(challengeID >= minChallengeIDForPaw)
 		{
@@ -620,7 +620,7 @@ public class PurakuriController : MiniGameControl
 			}
 		}
 
-        return (float)delayMultiplicator*0.08f;
+        return delayMultiplicator*0.08f;
     }
 
     /// <summary>
@@ -710,7 +710,7 @@ public class PurakuriController : MiniGameControl
 			}
 
 			//create new sticker object
-			Sticker sticker = ((Transform)Instantiate(myStickerPrefab)).GetComponent<Sticker>();
+			Sticker sticker = Instantiate(myStickerPrefab).GetComponent<Sticker>();
 			sticker.transform.SetParent(stickerFolder.transform);
 			sticker.transform.Rotate (0,0,Random.Range(0,360));
 			sticker.transform.position = Camera.main.ScreenToWorldPoint( new Vector3(Screen.width/2f,0,0)).withZ( 0);

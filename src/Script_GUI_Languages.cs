@@ -67,7 +67,7 @@ public class Script_GUI_Languages : MonoBehaviour
             //save settings
             SaveSettings();
 
-            GameController.Instance.UpdateGameState((int)GameState.State_ReloadScene);
+            GameController.Instance.UpdateGameState(GameState.State_ReloadScene);
 
             //Refrash Gamedata
             GameDataController.Instance.UpdateGameLocalizedVariables();

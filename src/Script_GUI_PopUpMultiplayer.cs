@@ -164,7 +164,7 @@ public class Script_GUI_PopUpMultiplayer : MonoBehaviour
         {
             GameController.Instance.UpdateGameState((int)GameState.State_OnlineMenu, true);
         }
-        GameController.Instance.SetCurrentGameMode((int)GameMode.NotSet);
+        GameController.Instance.SetCurrentGameMode(GameMode.NotSet);
         HideModalWindow();
     }
 	

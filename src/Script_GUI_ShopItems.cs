@@ -56,7 +56,7 @@ public class Script_GUI_ShopItems : MonoBehaviour
 				int i = 0;
 				foreach (ItemData item in GameDataController.Instance.GetListOfItems()) {
 						if (GameDataController.Instance.GetGameIdByItemId (item.itemId) == gameId) {
-								GameObject newItemPrefab = Instantiate (itemPrefab) as GameObject;
+								GameObject newItemPrefab = Instantiate (itemPrefab);
 								ListOfItems.Add (newItemPrefab);
 								newItemPrefab.name = item.itemName;
 								newItemPrefab.transform.SetParent (ShopItemsContainer);

@@ -59,8 +59,7 @@ public class Script_GUI_T_TotalScoresWebGL : MonoBehaviour
 
         foreach (GamePlayed gamePlayed in PlayerController.Instance.GetListOfGamePlayed())
         {
-            GamePlayed game = gamePlayed;
-            string gameName = GameDataController.Instance.GetListOfGames().Find(x => x.gameId == game.GameId).gameName;
+            string gameName = GameDataController.Instance.GetListOfGames().Find(x => x.gameId == gamePlayed.GameId).gameName;
            
             GameNamesLabel[itemIndex].text = gameName;
             itemIndex++;

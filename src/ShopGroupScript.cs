@@ -38,7 +38,7 @@ public class ShopGroupScript : MonoBehaviour {
     public void SelectGroup()
     {
         ShopController.Instance.SetCurrentGroupOfItems(groupId);
-        GameController.Instance.UpdateGameState((int) GameState.State_ShopItems);
+        GameController.Instance.UpdateGameState(GameState.State_ShopItems);
     }
 
     public void PlaySoundClick()
