@@ -209,14 +209,14 @@ public class GUI_MULTI_Score : MonoBehaviour
             if (GameController.Instance.currentGameMode == GameMode.MultiDevice)
             {
                 MultiplayerConnector.Instance.ResetFinished();
-                GameController.Instance.SetNextGameTournament(3);
+                GameController.Instance.SetNextGameTournament((int)GameMode.MultiDevice);
             }
             else if (GameController.Instance.currentGameMode == GameMode.SingleDevice)
             {
                 if (MultiplayerConnector.Instance.playerFinished[PlayerController.Instance.ListOfPlayers.Count - 1])
                     MultiplayerConnector.Instance.ResetFinished();
 
-                GameController.Instance.SetNextGameTournament(2);
+                GameController.Instance.SetNextGameTournament((int)GameMode.SingleDevice);
             }
             return;
         }

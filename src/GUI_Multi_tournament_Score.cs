@@ -138,7 +138,7 @@ public class GUI_Multi_tournament_Score : MonoBehaviour
         if (GameController.Instance.currentGameMode == GameMode.SingleDevice)
         {
             GameController.Instance.ResetTournament();
-            GameController.Instance.SetNextGameTournament(2);
+            GameController.Instance.SetNextGameTournament((int)GameMode.SingleDevice);
         }
         else
         {
@@ -185,7 +185,7 @@ public class GUI_Multi_tournament_Score : MonoBehaviour
             GameController.Instance.ResetTournament();
             int game = GameController.Instance.TournamentListOfGames[0];
             MultiplayerConnector.Instance.StartGame(game);
-            GameController.Instance.SetNextGameTournament(3);
+            GameController.Instance.SetNextGameTournament((int)GameMode.MultiDevice);
         }
     }
 }

@@ -64,7 +64,7 @@ public class MultiDeviceHostGame : MonoBehaviour
         MultiplayerConnector.Instance.StartGame(value);
         startGameText.text = SmartLocalization.LanguageManager.Instance.GetTextValue("MD_NewGame.Button.WaitForPlayer");
 
-        GameController.Instance.SetNextGameTournament(3);
+        GameController.Instance.SetNextGameTournament((int)GameMode.MultiDevice);
     }
 
     private void Update()
